@@ -1,0 +1,465 @@
+using UnityEngine;
+
+/// <summary>
+/// Artifacts affect gameplay.
+/// This singleton operates on saved artifact data
+/// and caches multipliers so they can be inspected quickly.
+/// </summary>
+public class Artifacts : MonoBehaviour 
+{
+	/// <summary>
+	/// ArtifactsEvent is fired when an artifact level changes.
+	/// </summary>
+	public class ArtifactsEvent : UnityEngine.Events.UnityEvent{}
+	public static ArtifactsEvent onArtifactChanged;
+
+	/// <summary>
+	/// Local cache of artifact data.
+	/// </summary>
+	private Artifact[] artifacts;
+	
+	/// <summary>
+	/// Cached multipliers for fast inspection.
+	/// </summary>
+	private double goldFindMultiplier;
+	private double[] enemyGoldFindMultiplier = new double[4];
+	private double goldFindRainbowBallMultiplier;
+	private int startWave;
+	private float timeCubeChance;
+	private float timeCubeMultiplier;
+	private float bossTime;
+	private int enemyKillsNeededToAdvance;
+	private int convertYellowToWhite;
+	private int convertWhiteToRed;
+	private int convertRedToRainbow;
+	private int convertWhiteToRainbow;
+	private int convertYellowToRainbow;
+	private double targetedMultiplier;
+	private double targetedMultiplierPistol;
+	private double targetedMultiplierFlak;
+	private double targetedMultiplierSpread;
+	private double targetedMultiplierRocket;
+	private double targetedMultiplierParticle;
+	private double clickMultiplierRed;
+	private double clickMultiplierWhite;
+	private double clickMultiplierYellow;
+	private float criticalStrikeChance;
+	private double additionalCriticalMultiplier;
+	private int abilityDurationAddSeconds;
+	private float abilityRechargeMod;
+	private int spreadShotsProjectiles;
+	private float rapidFireDelay;
+	private double teamWorkDPSMultiplier;
+	private double additionalOverchargedMultiplier;
+	private float additionalAugmentedAim;
+	private double explosiveShotsMultiplier;
+	private double dimensionShiftMultiplier;
+	private double goldRushMultiplier;
+	private double teamDPSMultiplier;
+	private double pistolMultiplier;
+	private double flakMultiplier;
+	private double spreadMultiplier;
+	private double rocketMultiplier;
+	private double particleMultiplier;
+	private float rocketSplashDistance;
+	private bool flakNeverMisses;
+	private bool spreadNeverMisses;
+	private double particleColliderMultiplier;
+	private float rainbowEnemyChance;
+	private double startingGold;
+	private int rapidFireBulletsPerSecond;
+	private double clickDamageMultiplier;
+	
+	private static Artifacts instance = null;
+
+	/// <summary>
+	/// Initialize the Singleton and its collections and multipliers.
+	/// </summary>
+	private void Awake()
+	{
+		instance = this;
+		
+		artifacts = new Artifact[(int)Artifact.ArtifactType.MAX];
+		
+		for(int i = 0; i < artifacts.Length; ++i)
+		{
+			artifacts[i] = new Artifact((Artifact.ArtifactType)i);
+		}
+
+		for(int i = 0; i < artifacts.Length; ++i)
+		{
+			artifacts[i].Start();
+			artifacts[i].onArtifactChanged.AddListener(OnArtifactChanged);
+		}
+		
+		onArtifactChanged = new ArtifactsEvent();
+		
+		Recalculate();
+	}
+	
+	public static Artifact GetArtifact(Artifact.ArtifactType artifactType)
+	{
+		return instance.artifacts[(int)artifactType];
+	}
+	
+	public static double GetGoldFindMultiplier()
+	{
+		return instance.goldFindMultiplier;
+	}
+	
+	public static double GetGoldFindMultiplier(int enemyType)
+	{
+		if(enemyType >= instance.enemyGoldFindMultiplier.Length)
+		{
+			return 1;
+		}
+		
+		return instance.enemyGoldFindMultiplier[enemyType];
+	}
+	
+	public static double GetGoldFindMultiplierRainbowBall()
+	{
+		return instance.goldFindRainbowBallMultiplier;
+	}
+	
+	public static int GetStartWave()
+	{
+		return instance.startWave;
+	}
+	
+	public static float GetTimeCubeChance()
+	{
+		return instance.timeCubeChance;
+	}
+	
+	public static float GetTimeCubeMultiplier()
+	{
+		return instance.timeCubeMultiplier;
+	}
+	
+	public static float GetBossTime()
+	{
+		return instance.bossTime;
+	}
+	
+	public static int GetEnemyKillsNeededToAdvance()
+	{
+		return instance.enemyKillsNeededToAdvance;
+	}
+
+	public static int GetConvertYellowToWhite()
+	{
+		return instance.convertYellowToWhite;
+	}
+	
+	public static int GetConvertWhiteToRed()
+	{
+		return instance.convertWhiteToRed;
+	}
+	
+	public static int GetCovertRedToRainbow()
+	{
+		return instance.convertRedToRainbow;
+	}
+
+	public static int GetCovertWhiteToRainbow()
+	{
+		return instance.convertWhiteToRainbow;
+	}
+
+	public static int GetCovertYellowToRainbow()
+	{
+		return instance.convertYellowToRainbow;
+	}
+	
+	public static double GetTargetedMultiplier()
+	{
+		return instance.targetedMultiplier;
+	}
+	
+	public static double GetTargetedMultiplierPistol()
+	{
+		return instance.targetedMultiplierPistol;
+	}
+
+	public static double GetTargetedMultiplierFlak()
+	{
+		return instance.targetedMultiplierFlak;
+	}
+	
+	public static double GetTargetedMultiplierSpread()
+	{
+		return instance.targetedMultiplierSpread;
+	}
+	
+	public static double GetTargetedMultiplierRocket()
+	{
+		return instance.targetedMultiplierRocket;
+	}
+
+	public static double GetTargetedMultiplierParticle()
+	{
+		return instance.targetedMultiplierParticle;
+	}
+	
+	public static double GetClickMultiplierRed()
+	{
+		return instance.clickMultiplierRed;
+	}
+	
+	public static double GetClickMultiplierWhite()
+	{
+		return instance.clickMultiplierWhite;
+	}
+
+	public static double GetClickMultiplierYellow()
+	{
+		return instance.clickMultiplierYellow;
+	}
+	
+	public static float GetAdditionalCriticalChance()
+	{
+		return instance.criticalStrikeChance;
+	}
+
+	public static double GetAdditionalCriticalMultiplier()
+	{
+		return instance.additionalCriticalMultiplier;
+	}
+
+	public static int GetAbilityDurationAddSeconds()
+	{
+		return instance.abilityDurationAddSeconds;
+	}
+	
+	public static float GetAbilityRechargeMod()
+	{
+		return instance.abilityRechargeMod;
+	}
+	
+	public static int GetSpreadShotsProjectiles()
+	{
+		return instance.spreadShotsProjectiles;
+	}
+	
+	public static float GetRapidFireDelay()
+	{
+		return instance.rapidFireDelay;
+	}
+	
+	public static int GetRapidFireBulletsPerSecond()
+	{
+		return instance.rapidFireBulletsPerSecond;
+	}
+
+	public static double GetTeamWorkDPSMultiplier()
+	{
+		return instance.teamWorkDPSMultiplier;
+	}
+	
+	public static double GetAdditionalOverchargedMultiplier()
+	{
+		return instance.additionalOverchargedMultiplier;
+	}
+
+	public static float GetAdditionalAugmentedAim()
+	{
+		return instance.additionalAugmentedAim;
+	}
+	
+	public static double GetExplosiveShotsMultiplier()
+	{
+		return instance.explosiveShotsMultiplier;
+	}
+	
+	public static double GetDimensionShiftMultiplier()
+	{
+		return instance.dimensionShiftMultiplier;
+	}
+
+	public static double GetGoldRushMultiplier()
+	{
+		return instance.goldRushMultiplier;
+	}
+
+	public static double GetTeamDPSMultiplier()
+	{
+		return instance.teamDPSMultiplier;
+	}
+	
+	public static double GetPistolMultiplier()
+	{
+		return instance.pistolMultiplier;
+	}
+
+	public static double GetFlakMultiplier()
+	{
+		return instance.flakMultiplier;
+	}
+	
+	public static double GetSpreadMultiplier()
+	{
+		return instance.spreadMultiplier;
+	}
+	
+	public static double GetRocketMultiplier()
+	{
+		return instance.rocketMultiplier;
+	}
+
+	public static double GetParticleMultiplier()
+	{
+		return instance.particleMultiplier;
+	}
+	
+	public static float GetRocketSpashDistance()
+	{
+		return instance.rocketSplashDistance;
+	}
+	
+	public static bool FlakNeverMisses()
+	{
+		return instance.flakNeverMisses;
+	}
+	
+	public static bool SpreadNeverMisses()
+	{
+		return instance.spreadNeverMisses;
+	}
+	
+	public static double GetParticleColliderMultiplier()
+	{
+		return instance.particleColliderMultiplier;
+	}
+	
+	public static float GetTimeUntilNextRainbowBall()
+	{
+		float t = (float)instance.artifacts[(int)Artifact.ArtifactType.RainbowFrequency].GetModValue() / 100f;
+		t = Random.Range(5f, 10f - 5f * t);
+		t = Mathf.Max(t, 5f);
+		return t * 60f;
+	}
+	
+	public static float GetRainbowEnemyChance()
+	{
+		return instance.rainbowEnemyChance;
+	}
+	
+	public static double GetStartingGold()
+	{
+		return instance.startingGold;
+	}
+	
+	public static double GetClickDamageMultiplier()
+	{
+		return instance.clickDamageMultiplier;
+	}
+	
+	public static void Respec()
+	{
+		foreach(Artifact a in instance.artifacts)
+		{
+			a.Respec();
+		}
+		
+		instance.Recalculate();
+
+        // Artifact resets trigger NG+ resets as well.
+        NewGamePlus.Respec();
+	}
+	
+	private void OnArtifactChanged()
+	{
+		Recalculate();
+		onArtifactChanged.Invoke();
+	}
+
+	private void Recalculate()
+	{
+		goldFindMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.GoldFind].GetModValue()) / 100d;
+		enemyGoldFindMultiplier[(int)GameControl.BoxType.Red] = artifacts[(int)Artifact.ArtifactType.RedGoldFind].GetModValue();
+		enemyGoldFindMultiplier[(int)GameControl.BoxType.White] = artifacts[(int)Artifact.ArtifactType.WhiteGoldFind].GetModValue();
+		enemyGoldFindMultiplier[(int)GameControl.BoxType.Yellow] = artifacts[(int)Artifact.ArtifactType.YellowGoldFind].GetModValue();
+		enemyGoldFindMultiplier[(int)GameControl.BoxType.Rainbow] = artifacts[(int)Artifact.ArtifactType.RainbowGoldFind].GetModValue();
+		goldFindRainbowBallMultiplier = 1d + artifacts[(int)Artifact.ArtifactType.RainbowGoldFindMultiplier].GetModValue();
+		
+		startWave = (int)artifacts[(int)Artifact.ArtifactType.StartWaveX].GetModValue();
+		timeCubeChance = (float)artifacts[(int)Artifact.ArtifactType.TCFrequency].GetModValue() / 100f;
+		timeCubeMultiplier = ( 100f + (float)artifacts[(int)Artifact.ArtifactType.TCWorth].GetModValue() ) / 100f;
+		bossTime = (float)artifacts[(int)Artifact.ArtifactType.BossTimer].GetModValue();
+		enemyKillsNeededToAdvance = (int)artifacts[(int)Artifact.ArtifactType.EnemyKillsPerLevel].GetModValue();
+		convertYellowToWhite = (int)artifacts[(int)Artifact.ArtifactType.ConvertWhiteToYellow].GetModValue();
+		convertWhiteToRed = (int)artifacts[(int)Artifact.ArtifactType.ConvertRedToWhite].GetModValue();
+		convertRedToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRainbowToRed].GetModValue();
+		convertWhiteToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRainbowToWhite].GetModValue();
+		convertYellowToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRainbowToYellow].GetModValue();
+
+		targetedMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.Targeting].GetModValue()) / 100d;
+		targetedMultiplierPistol = artifacts[(int)Artifact.ArtifactType.PistolTargeting].GetModValue();
+		targetedMultiplierFlak = artifacts[(int)Artifact.ArtifactType.FlakTargeting].GetModValue();
+		targetedMultiplierSpread = artifacts[(int)Artifact.ArtifactType.SpreadTargeting].GetModValue();
+		targetedMultiplierRocket = artifacts[(int)Artifact.ArtifactType.RocketTargeting].GetModValue();
+		targetedMultiplierParticle = artifacts[(int)Artifact.ArtifactType.ParticleTargeting].GetModValue();
+
+		clickMultiplierRed = artifacts[(int)Artifact.ArtifactType.RedBoltDPC].GetModValue();
+		clickMultiplierWhite = artifacts[(int)Artifact.ArtifactType.WhiteBoltDPC].GetModValue();
+		clickMultiplierYellow = artifacts[(int)Artifact.ArtifactType.YellowBoltDPC].GetModValue();
+		criticalStrikeChance = (float)artifacts[(int)Artifact.ArtifactType.CriticalChance].GetModValue() / 100f;
+		additionalCriticalMultiplier = artifacts[(int)Artifact.ArtifactType.CriticalDamage].GetModValue() - 1d;
+
+		abilityDurationAddSeconds = (int)artifacts[(int)Artifact.ArtifactType.StartTimers].GetModValue() + (int)artifacts[(int)Artifact.ArtifactType.TimerBonus].GetModValue();
+		abilityRechargeMod = (float)(100d - artifacts[(int)Artifact.ArtifactType.AbilityCooldowns].GetModValue() - artifacts[(int)Artifact.ArtifactType.SpecialCooldown].GetModValue()) / 100f;
+		spreadShotsProjectiles = (int)artifacts[(int)Artifact.ArtifactType.SpreadShotBullets].GetModValue();
+		rapidFireDelay = 1f / (float)artifacts[(int)Artifact.ArtifactType.RapidFireBullets].GetModValue();
+		rapidFireBulletsPerSecond = (int)artifacts[(int)Artifact.ArtifactType.RapidFireBullets].GetModValue();
+		teamWorkDPSMultiplier = artifacts[(int)Artifact.ArtifactType.TeamWork].GetModValue();
+		additionalOverchargedMultiplier = artifacts[(int)Artifact.ArtifactType.OverchargeIncrease].GetModValue();
+		additionalAugmentedAim = (float)artifacts[(int)Artifact.ArtifactType.AugmentIncrease].GetModValue();
+		explosiveShotsMultiplier = artifacts[(int)Artifact.ArtifactType.ExplosiveMultiplier].GetModValue();
+		dimensionShiftMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.DimensionShift].GetModValue()) / 100d;
+		goldRushMultiplier = artifacts[(int)Artifact.ArtifactType.GoldRush].GetModValue();
+		teamDPSMultiplier = artifacts[(int)Artifact.ArtifactType.BoltTeamHit].GetModValue();
+		pistolMultiplier = artifacts[(int)Artifact.ArtifactType.PistolBoost].GetModValue();
+		flakMultiplier = artifacts[(int)Artifact.ArtifactType.FlakBoost].GetModValue();
+		spreadMultiplier = artifacts[(int)Artifact.ArtifactType.SpreadBoost].GetModValue();
+		rocketMultiplier = artifacts[(int)Artifact.ArtifactType.RocketBoost].GetModValue();
+		particleMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleBoost].GetModValue();
+		
+		rocketSplashDistance = artifacts[(int)Artifact.ArtifactType.RocketBlastRadius].GetModValue() == 0 ? 1.1f : 3.0f;
+		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.FlakAccurate].GetModValue() == 0 ? false : true;
+		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.SpreadAccurate].GetModValue() == 0 ? false : true;
+		particleColliderMultiplier = artifacts[(int)Artifact.ArtifactType.ColliderBoost].GetModValue();
+		rainbowEnemyChance = (float)artifacts[(int)Artifact.ArtifactType.RainbowChance].GetModValue() / 100f;
+		startingGold = artifacts[(int)Artifact.ArtifactType.StartingGold].GetModValue();
+		clickDamageMultiplier = artifacts[(int)Artifact.ArtifactType.BoltDamage].GetModValue();
+	}
+	
+	public JSONObject ToJson()
+	{
+		JSONObject gameArtifacts = new JSONObject();
+		JSONObject artifactsJson = new JSONObject(JSONObject.Type.ARRAY);
+		gameArtifacts.AddField("Artifacts", artifactsJson);
+
+		for(int i = 0; i < artifacts.Length; ++i)
+		{
+			artifactsJson.Add(artifacts[i].ToJson());
+		}
+		
+		return gameArtifacts;
+	}
+	
+	public void FromJson(JSONObject json)
+	{
+		if(!json.HasField("Artifacts"))
+		{
+			return;
+		}
+		
+		JSONObject artifactsJson = json["Artifacts"];
+		
+		for(int i = 0; i < artifactsJson.Count; ++i)
+		{
+			artifacts[i].FromJson(artifactsJson[i]);
+		}
+	}
+}
