@@ -79,7 +79,7 @@ public class Artifacts : MonoBehaviour
 	{
 		instance = this;
 		
-		artifacts = new Artifact[(int)Artifact.ArtifactType.MAX];
+		artifacts = new Artifact[(int)Artifact.ArtifactType.Total];
 		
 		for(int i = 0; i < artifacts.Length; ++i)
 		{
@@ -334,7 +334,7 @@ public class Artifacts : MonoBehaviour
 	
 	public static float GetTimeUntilNextRainbowBall()
 	{
-		float t = (float)instance.artifacts[(int)Artifact.ArtifactType.RainbowFrequency].GetModValue() / 100f;
+		float t = (float)instance.artifacts[(int)Artifact.ArtifactType.RainbowBallChance].GetModValue() / 100f;
 		t = Random.Range(5f, 10f - 5f * t);
 		t = Mathf.Max(t, 5f);
 		return t * 60f;
@@ -377,61 +377,61 @@ public class Artifacts : MonoBehaviour
 	private void Recalculate()
 	{
 		goldFindMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.GoldFind].GetModValue()) / 100d;
-		enemyGoldFindMultiplier[(int)GameControl.BoxType.Red] = artifacts[(int)Artifact.ArtifactType.RedGoldFind].GetModValue();
-		enemyGoldFindMultiplier[(int)GameControl.BoxType.White] = artifacts[(int)Artifact.ArtifactType.WhiteGoldFind].GetModValue();
-		enemyGoldFindMultiplier[(int)GameControl.BoxType.Yellow] = artifacts[(int)Artifact.ArtifactType.YellowGoldFind].GetModValue();
-		enemyGoldFindMultiplier[(int)GameControl.BoxType.Rainbow] = artifacts[(int)Artifact.ArtifactType.RainbowGoldFind].GetModValue();
-		goldFindRainbowBallMultiplier = 1d + artifacts[(int)Artifact.ArtifactType.RainbowGoldFindMultiplier].GetModValue();
+		enemyGoldFindMultiplier[BoxEnemy.RED] = artifacts[(int)Artifact.ArtifactType.GoldFindRed].GetModValue();
+		enemyGoldFindMultiplier[BoxEnemy.WHITE] = artifacts[(int)Artifact.ArtifactType.GoldFindWhite].GetModValue();
+		enemyGoldFindMultiplier[BoxEnemy.YELLOW] = artifacts[(int)Artifact.ArtifactType.GoldFindYellow].GetModValue();
+		enemyGoldFindMultiplier[BoxEnemy.RAINBOW] = artifacts[(int)Artifact.ArtifactType.GoldFindRainbowBlock].GetModValue();
+		goldFindRainbowBallMultiplier = 1d + artifacts[(int)Artifact.ArtifactType.GoldFindRainbowBall].GetModValue();
 		
-		startWave = (int)artifacts[(int)Artifact.ArtifactType.StartWaveX].GetModValue();
-		timeCubeChance = (float)artifacts[(int)Artifact.ArtifactType.TCFrequency].GetModValue() / 100f;
-		timeCubeMultiplier = ( 100f + (float)artifacts[(int)Artifact.ArtifactType.TCWorth].GetModValue() ) / 100f;
+		startWave = (int)artifacts[(int)Artifact.ArtifactType.StartWave].GetModValue();
+		timeCubeChance = (float)artifacts[(int)Artifact.ArtifactType.TimeCubeChance].GetModValue() / 100f;
+		timeCubeMultiplier = ( 100f + (float)artifacts[(int)Artifact.ArtifactType.TimeCubeFind].GetModValue() ) / 100f;
 		bossTime = (float)artifacts[(int)Artifact.ArtifactType.BossTimer].GetModValue();
-		enemyKillsNeededToAdvance = (int)artifacts[(int)Artifact.ArtifactType.EnemyKillsPerLevel].GetModValue();
-		convertYellowToWhite = (int)artifacts[(int)Artifact.ArtifactType.ConvertWhiteToYellow].GetModValue();
-		convertWhiteToRed = (int)artifacts[(int)Artifact.ArtifactType.ConvertRedToWhite].GetModValue();
-		convertRedToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRainbowToRed].GetModValue();
-		convertWhiteToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRainbowToWhite].GetModValue();
-		convertYellowToRainbow = (int)artifacts[(int)Artifact.ArtifactType.ConvertRainbowToYellow].GetModValue();
+		enemyKillsNeededToAdvance = (int)artifacts[(int)Artifact.ArtifactType.EnemiesToAdvance].GetModValue();
+		convertYellowToWhite = (int)artifacts[(int)Artifact.ArtifactType.ConvertYellowToWhite].GetModValue();
+		convertWhiteToRed = (int)artifacts[(int)Artifact.ArtifactType.ConvertWhiteToRed].GetModValue();
+		convertRedToRainbow = (int)artifacts[(int)Artifact.ArtifactType.RainbowConvertRed].GetModValue();
+		convertWhiteToRainbow = (int)artifacts[(int)Artifact.ArtifactType.RainbowConvertWhite].GetModValue();
+		convertYellowToRainbow = (int)artifacts[(int)Artifact.ArtifactType.RainbowConvertYellow].GetModValue();
 
-		targetedMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.Targeting].GetModValue()) / 100d;
-		targetedMultiplierPistol = artifacts[(int)Artifact.ArtifactType.PistolTargeting].GetModValue();
-		targetedMultiplierFlak = artifacts[(int)Artifact.ArtifactType.FlakTargeting].GetModValue();
-		targetedMultiplierSpread = artifacts[(int)Artifact.ArtifactType.SpreadTargeting].GetModValue();
-		targetedMultiplierRocket = artifacts[(int)Artifact.ArtifactType.RocketTargeting].GetModValue();
-		targetedMultiplierParticle = artifacts[(int)Artifact.ArtifactType.ParticleTargeting].GetModValue();
+		targetedMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.DamageTargeted].GetModValue()) / 100d;
+		targetedMultiplierPistol = artifacts[(int)Artifact.ArtifactType.DamageTargetedPulsePistol].GetModValue();
+		targetedMultiplierFlak = artifacts[(int)Artifact.ArtifactType.DamageTargetedFlakCannon].GetModValue();
+		targetedMultiplierSpread = artifacts[(int)Artifact.ArtifactType.DamageTargetedSpreadRifle].GetModValue();
+		targetedMultiplierRocket = artifacts[(int)Artifact.ArtifactType.DamageTargetedRocketLauncher].GetModValue();
+		targetedMultiplierParticle = artifacts[(int)Artifact.ArtifactType.DamageTargetedParticleBall].GetModValue();
 
-		clickMultiplierRed = artifacts[(int)Artifact.ArtifactType.RedBoltDPC].GetModValue();
-		clickMultiplierWhite = artifacts[(int)Artifact.ArtifactType.WhiteBoltDPC].GetModValue();
-		clickMultiplierYellow = artifacts[(int)Artifact.ArtifactType.YellowBoltDPC].GetModValue();
-		criticalStrikeChance = (float)artifacts[(int)Artifact.ArtifactType.CriticalChance].GetModValue() / 100f;
-		additionalCriticalMultiplier = artifacts[(int)Artifact.ArtifactType.CriticalDamage].GetModValue() - 1d;
+		clickMultiplierRed = artifacts[(int)Artifact.ArtifactType.ClickDamageRed].GetModValue();
+		clickMultiplierWhite = artifacts[(int)Artifact.ArtifactType.ClickDamageWhite].GetModValue();
+		clickMultiplierYellow = artifacts[(int)Artifact.ArtifactType.ClickDamageYellow].GetModValue();
+		criticalStrikeChance = (float)artifacts[(int)Artifact.ArtifactType.CriticalStrikeChance].GetModValue() / 100f;
+		additionalCriticalMultiplier = artifacts[(int)Artifact.ArtifactType.CriticalStrikeMultiplier].GetModValue();
 
-		abilityDurationAddSeconds = (int)artifacts[(int)Artifact.ArtifactType.StartTimers].GetModValue() + (int)artifacts[(int)Artifact.ArtifactType.TimerBonus].GetModValue();
-		abilityRechargeMod = (float)(100d - artifacts[(int)Artifact.ArtifactType.AbilityCooldowns].GetModValue() - artifacts[(int)Artifact.ArtifactType.SpecialCooldown].GetModValue()) / 100f;
-		spreadShotsProjectiles = (int)artifacts[(int)Artifact.ArtifactType.SpreadShotBullets].GetModValue();
-		rapidFireDelay = 1f / (float)artifacts[(int)Artifact.ArtifactType.RapidFireBullets].GetModValue();
-		rapidFireBulletsPerSecond = (int)artifacts[(int)Artifact.ArtifactType.RapidFireBullets].GetModValue();
+		abilityDurationAddSeconds = (int)artifacts[(int)Artifact.ArtifactType.AbilityDuration_1].GetModValue() + (int)artifacts[(int)Artifact.ArtifactType.AbilityDuration_2].GetModValue();
+		abilityRechargeMod = (float)(100d - artifacts[(int)Artifact.ArtifactType.AbilityCooldown_1].GetModValue() - artifacts[(int)Artifact.ArtifactType.AbilityCooldown_2].GetModValue()) / 100f;
+		spreadShotsProjectiles = (int)artifacts[(int)Artifact.ArtifactType.SpreadShots].GetModValue();
+		rapidFireDelay = 1f / (float)artifacts[(int)Artifact.ArtifactType.RapidFire].GetModValue();
+		rapidFireBulletsPerSecond = (int)artifacts[(int)Artifact.ArtifactType.RapidFire].GetModValue();
 		teamWorkDPSMultiplier = artifacts[(int)Artifact.ArtifactType.TeamWork].GetModValue();
-		additionalOverchargedMultiplier = artifacts[(int)Artifact.ArtifactType.OverchargeIncrease].GetModValue();
-		additionalAugmentedAim = (float)artifacts[(int)Artifact.ArtifactType.AugmentIncrease].GetModValue();
-		explosiveShotsMultiplier = artifacts[(int)Artifact.ArtifactType.ExplosiveMultiplier].GetModValue();
+		additionalOverchargedMultiplier = artifacts[(int)Artifact.ArtifactType.Overcharge].GetModValue();
+		additionalAugmentedAim = (float)artifacts[(int)Artifact.ArtifactType.AugmentedAim].GetModValue();
+		explosiveShotsMultiplier = artifacts[(int)Artifact.ArtifactType.ExplosiveShot].GetModValue();
 		dimensionShiftMultiplier = (100d + artifacts[(int)Artifact.ArtifactType.DimensionShift].GetModValue()) / 100d;
 		goldRushMultiplier = artifacts[(int)Artifact.ArtifactType.GoldRush].GetModValue();
-		teamDPSMultiplier = artifacts[(int)Artifact.ArtifactType.BoltTeamHit].GetModValue();
-		pistolMultiplier = artifacts[(int)Artifact.ArtifactType.PistolBoost].GetModValue();
-		flakMultiplier = artifacts[(int)Artifact.ArtifactType.FlakBoost].GetModValue();
-		spreadMultiplier = artifacts[(int)Artifact.ArtifactType.SpreadBoost].GetModValue();
-		rocketMultiplier = artifacts[(int)Artifact.ArtifactType.RocketBoost].GetModValue();
-		particleMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleBoost].GetModValue();
+		teamDPSMultiplier = artifacts[(int)Artifact.ArtifactType.TeamDPS].GetModValue();
+		pistolMultiplier = artifacts[(int)Artifact.ArtifactType.PulsePistolDPS].GetModValue();
+		flakMultiplier = artifacts[(int)Artifact.ArtifactType.FlakCannonDPS].GetModValue();
+		spreadMultiplier = artifacts[(int)Artifact.ArtifactType.SpreadRifleDPS].GetModValue();
+		rocketMultiplier = artifacts[(int)Artifact.ArtifactType.RocketLauncherDPS].GetModValue();
+		particleMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleBallDPS].GetModValue();
 		
-		rocketSplashDistance = artifacts[(int)Artifact.ArtifactType.RocketBlastRadius].GetModValue() == 0 ? 1.1f : 3.0f;
-		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.FlakAccurate].GetModValue() == 0 ? false : true;
-		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.SpreadAccurate].GetModValue() == 0 ? false : true;
-		particleColliderMultiplier = artifacts[(int)Artifact.ArtifactType.ColliderBoost].GetModValue();
-		rainbowEnemyChance = (float)artifacts[(int)Artifact.ArtifactType.RainbowChance].GetModValue() / 100f;
+		rocketSplashDistance = artifacts[(int)Artifact.ArtifactType.RocketSplashDiagonal].GetModValue() == 0 ? 1.1f : 3.0f;
+		flakNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissFlak].GetModValue() == 0 ? false : true;
+		spreadNeverMisses = artifacts[(int)Artifact.ArtifactType.NeverMissSpread].GetModValue() == 0 ? false : true;
+		particleColliderMultiplier = artifacts[(int)Artifact.ArtifactType.ParticleCollider].GetModValue();
+		rainbowEnemyChance = (float)artifacts[(int)Artifact.ArtifactType.RainbowEnemyChance].GetModValue() / 100f;
 		startingGold = artifacts[(int)Artifact.ArtifactType.StartingGold].GetModValue();
-		clickDamageMultiplier = artifacts[(int)Artifact.ArtifactType.BoltDamage].GetModValue();
+		clickDamageMultiplier = artifacts[(int)Artifact.ArtifactType.ClickDamage].GetModValue();
 	}
 	
 	public JSONObject ToJson()

@@ -84,22 +84,22 @@ public class BoxEnemy : MonoBehaviour {
 			damage *= Artifacts.GetTargetedMultiplierPistol();
 			played = true;
 		}
-		if( Artifacts.GetTargetedMultiplierFlak() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.Flak ) ) > 0 )
+		if( Artifacts.GetTargetedMultiplierFlak() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.FlakCannon ) ) > 0 )
 		{
 			damage *= Artifacts.GetTargetedMultiplierFlak();
 			played = true;
 		}
-		if( Artifacts.GetTargetedMultiplierSpread() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.Spread ) ) > 0 )
+		if( Artifacts.GetTargetedMultiplierSpread() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.SpreadRifle ) ) > 0 )
 		{
 			damage *= Artifacts.GetTargetedMultiplierSpread();
 			played = true;
 		}
-		if( Artifacts.GetTargetedMultiplierRocket() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.Rocket ) ) > 0 )
+		if( Artifacts.GetTargetedMultiplierRocket() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.RocketLauncher ) ) > 0 )
 		{
 			damage *= Artifacts.GetTargetedMultiplierRocket();
 			played = true;
 		}
-		if( Artifacts.GetTargetedMultiplierParticle() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.Particle ) ) > 0 )
+		if( Artifacts.GetTargetedMultiplierParticle() > 1  && ( targetMask & ( 1 << (int)HeroWeapons.WeaponType.ParticleBall ) ) > 0 )
 		{
 			damage *= Artifacts.GetTargetedMultiplierParticle();
 			played = true;

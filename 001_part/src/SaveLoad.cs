@@ -4,6 +4,7 @@ using System.Collections;
 using UnityEngine.Analytics;
 using CodeStage.AntiCheat.ObscuredTypes;
 using JSON_Library;
+using BelbeRia;
 
 /// <summary>
 /// Serialises every system into one encrypted JSON save through ProfileManager, and credits idle

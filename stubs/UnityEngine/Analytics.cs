@@ -1,0 +1,4 @@
+// Stands in for the UnityEngine.Analytics namespace, which is imported but not used.
+namespace UnityEngine.Analytics
+{
+}
