@@ -127,7 +127,7 @@ public static class ArenaScene
         GameObject cameraGO = Obj("Main Camera", null);
         cameraGO.tag = "MainCamera";
         // The arena's blocks stand on y = 0 within a few units of the origin.
-        cameraGO.transform.position = new Vector3(0, 3.5f, -12);
+        cameraGO.transform.position = new Vector3(0, 3, -9);
         cameraGO.AddComponent<Camera>();
         cameraGO.AddComponent<MainCamera>();
         var postEffects = cameraGO.AddComponent<CameraPostEffects>();
@@ -233,23 +233,27 @@ public static class ArenaScene
         Label("SettingsTitle", t, "Settings");
         Btn("CloseSettingsButton", t, "Close").onClick.AddListener(popUpSettings.Hide);
 
-        string[][] toggles =
+        var toggles = new (Settings.Setting_Toggle, string, string)[]
         {
-            new[] { "RainbowAdsEnabled", "Rainbow Ball Ads", "Offer an ad for a bigger rainbow ball reward" },
-            new[] { "CustomCrosshair", "Custom Crosshair", "Replace the cursor with a crosshair" },
-            new[] { "PostProcessing", "Post Processing", "Bloom and colour effects" },
-            new[] { "ReduceParticles", "Reduce Particles", "Fewer particles for slower machines" },
-            new[] { "ScreenShake", "Screen Shake", "Shake the screen on critical hits" },
-            new[] { "LeftHandedWeapon", "Left Handed", "Hold the pistol in the left hand" },
+            (Settings.Setting_Toggle.RainbowAdsEnabled, "Rainbow Ball Ads", "Offer an ad for a bigger rainbow ball reward"),
+            (Settings.Setting_Toggle.CustomCrosshair, "Custom Crosshair", "Replace the cursor with a crosshair"),
+            (Settings.Setting_Toggle.PostProcessing, "Post Processing", "Bloom and colour effects"),
+            (Settings.Setting_Toggle.ReduceParticles, "Reduce Particles", "Fewer particles for slower machines"),
+            (Settings.Setting_Toggle.ScreenShake, "Screen Shake", "Shake the screen on critical hits"),
+            (Settings.Setting_Toggle.LeftHandedWeapon, "Left Handed", "Hold the pistol in the left hand"),
         };
-        foreach (string[] toggle in toggles)
+        foreach (var (setting, caption, hint) in toggles)
         {
-            GameObject go = UI(toggle[0] + "Toggle", t);
-            go.AddComponent<Toggle>();
+            GameObject go = UI(setting + "Toggle", t);
+            var toggle = go.AddComponent<Toggle>();
             var settingsToggle = go.AddComponent<UISettingsToggle>();
-            settingsToggle.setting = (Settings.Setting_Toggle)Enum.Parse(typeof(Settings.Setting_Toggle), toggle[0]);
-            settingsToggle.textCaption = Label(toggle[0] + "Caption", go.transform, toggle[1]);
-            settingsToggle.textHint = Label(toggle[0] + "Hint", go.transform, toggle[2]);
+            settingsToggle.setting = setting;
+            settingsToggle.textCaption = Label(setting + "Caption", go.transform, caption);
+            settingsToggle.textHint = Label(setting + "Hint", go.transform, hint);
+            // The toggle's checkmark graphic.
+            Text check = Label(setting + "Check", go.transform, "ON");
+            check.enabled = false;
+            toggle.onValueChanged.AddListener(on => check.enabled = on);
         }
 
         GameObject notationGO = UI("NumberNotationToggle", t);
@@ -272,19 +276,21 @@ public static class ArenaScene
             volume.audioMixer = audioMixer;
             slider.onValueChanged.AddListener(volume.SetVolume);
             Label(volumeName + "Caption", go.transform, volumeName == "SFXVolume" ? "Sound Effects" : "Music");
+            // The slider's handle.
+            Text handle = Label(volumeName + "Value", go.transform, "0");
+            slider.onValueChanged.AddListener(value => handle.text = value.ToString());
         }
 
-        GameObject muteGO = UI("MuteButton", t);
+        GameObject muteGO = Clickable("MuteButton", t, "Mute");
         var mute = muteGO.AddComponent<UIButtonMute>();
-        mute.imageSymbol = muteGO.AddComponent<Image>();
+        mute.imageSymbol = muteGO.GetComponent<Image>();
         mute.audioMixer = audioMixer;
         mute.musicAudioSource = Obj("Music", null).AddComponent<AudioSource>();
-        Label("MuteCaption", muteGO.transform, "Mute");
 
-        GameObject fullscreenGO = UI("FullscreenButton", t);
+        GameObject fullscreenGO = Clickable("FullscreenButton", t, "Fullscreen");
         var fullscreen = fullscreenGO.AddComponent<UIButtonFullscreen>();
-        fullscreen.imageSymbol = fullscreenGO.AddComponent<Image>();
-        fullscreen.textHint = Label("FullscreenHint", fullscreenGO.transform, "Fullscreen");
+        fullscreen.imageSymbol = fullscreenGO.GetComponent<Image>();
+        fullscreen.textHint = fullscreenGO.transform.GetChild(0).GetComponent<Text>();
 
         var export = Clickable("ExportButton", t, "Export").AddComponent<UIButtonExport>();
         export.saveLoad = saveLoad;
@@ -301,30 +307,28 @@ public static class ArenaScene
 
         // The summary stays visible when the pair button hides itself.
         Text deviceSummary = Label("DeviceSummary", t);
-        GameObject pairButton = UI("PairDeviceButton", t);
+        GameObject pairButton = Clickable("PairDeviceButton", t, string.Empty);
         var pair = pairButton.AddComponent<UIButtonPairDevice>();
         pair.textDeviceSummary = deviceSummary;
-        pair.textButtonLabel = Label("PairDeviceCaption", pairButton.transform);
+        pair.textButtonLabel = pairButton.transform.GetChild(0).GetComponent<Text>();
         pair.popUpPairDevice = popUpPairDevice;
         pair.uiPopUpSettings = popUpSettings;
 
-        var openURL = UI("OpenURLButton", t).AddComponent<UIButtonOpenURL>();
+        var openURL = Clickable("OpenURLButton", t, "Website").AddComponent<UIButtonOpenURL>();
         openURL.popUpYesNo = popUpYesNo;
         openURL.saveLoad = saveLoad;
         openURL.url = "https://www.example.com/";
         openURL.description = "our website";
-        Label("OpenURLCaption", openURL.transform, "Website");
-        var store = UI("SteamStoreButton", t).AddComponent<UIButtonOpenSteamStorePage>();
+        var store = Clickable("SteamStoreButton", t, "Store Page").AddComponent<UIButtonOpenSteamStorePage>();
         store.popUpYesNo = popUpYesNo;
         store.saveLoad = saveLoad;
         store.uiPopUpSettings = popUpSettings;
         store.url = "https://store.example.com/";
         store.description = "the store page";
-        Label("SteamStoreCaption", store.transform, "Store Page");
 
-        GameObject googlePlayGO = UI("GooglePlayButton", t);
+        GameObject googlePlayGO = Clickable("GooglePlayButton", t, "Google Play");
         var googlePlay = googlePlayGO.AddComponent<UIButtonGooglePlay>();
-        googlePlay.image = googlePlayGO.AddComponent<Image>();
+        googlePlay.image = googlePlayGO.GetComponent<Image>();
         googlePlay.buttonLeaderboards = Btn("LeaderboardsButton", t, "Leaderboards");
         googlePlay.buttonAchievements = Btn("GooglePlayAchievementsButton", t, "Achievements");
 
@@ -355,7 +359,7 @@ public static class ArenaScene
             artifact.textLevel = Label("Level", tile.transform);
             artifact.hintGO = UI("Hint", tile.transform, false);
             Label("Name", artifact.hintGO.transform, Words(type.ToString()));
-            artifact.textDescription = Label("Description", artifact.hintGO.transform, "{0}");
+            artifact.textDescription = Label("Description", artifact.hintGO.transform, "Now:\n{0}");
             artifact.textEffect = Label("Effect", artifact.hintGO.transform);
             artifact.mobileBuyButton = Btn("MobileBuyButton", tile.transform, "Buy");
         }

@@ -66,78 +66,88 @@ public class GameHost
         return go;
     }
 
+    /// <summary>
+    /// Runs one command line and returns what it shows, followed by any new log lines.
+    /// </summary>
     public string Execute(string line)
     {
+        line = line.Trim();
+        int space = line.IndexOf(' ');
+        string command = space < 0 ? line : line.Substring(0, space);
+        string rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+        string[] args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         var output = new StringBuilder();
-        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string command = words.Length > 0 ? words[0] : string.Empty;
-        string rest = line.Trim().Length > command.Length ? line.Trim().Substring(command.Length).Trim() : string.Empty;
-        int frames = FramesPerCommand;
-        switch (command)
+        try
         {
-            case "wait":
-                Engine.Run(Number(words[1]));
-                frames = 0;
-                break;
-            case "click":
-                Engine.PressMouse(Number(words[1]), Number(words[2]));
-                break;
-            case "move":
-                Engine.SetMousePosition(Number(words[1]), Number(words[2]));
-                break;
-            case "press":
-            case "enter":
-            case "exit":
-            case "set":
-                string name = command == "set" ? rest.Substring(0, rest.LastIndexOf(' ')) : rest;
-                GameObject go = FindActive(name);
-                string error = go == null ? "no active object: " + name : Act(command, go, words[words.Length - 1]);
-                output.Append(error);
-                break;
-            case "show":
-                Show(rest.Length > 0 ? FindActive(rest) : null, rest, output);
-                frames = 0;
-                break;
-            case "clipboard":
-                if (rest.Length > 0)
-                {
-                    Engine.Clipboard = rest;
-                }
-                else
-                {
-                    output.Append(Engine.Clipboard);
-                }
-                frames = 0;
-                break;
-            case "pause":
-                Engine.SetPaused(true);
-                frames = 0;
-                break;
-            case "resume":
-                Engine.SetPaused(false);
-                break;
-            case "quit":
-                Engine.SetPaused(true);
-                HasQuit = true;
-                frames = 0;
-                break;
-            case "":
-                frames = 0;
-                break;
-            default:
-                output.Append("unknown command: " + command);
-                frames = 0;
-                break;
+            output.Append(Run(command, rest, args));
         }
-        for (int i = 0; i < frames; i++)
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
         {
-            Engine.Frame();
+            output.Append("usage: wait S | click X Y | move X Y | press/enter/exit NAME | set NAME VALUE | show [NAME] | clipboard [TEXT] | pause | resume | quit");
         }
         for (; logLinesShown < Engine.LogLines.Count; logLinesShown++)
         {
             Line(output, "log: " + Engine.LogLines[logLinesShown].Split('\n')[0]);
         }
         return output.ToString();
+    }
+
+    private string Run(string command, string rest, string[] args)
+    {
+        switch (command)
+        {
+            case "wait":
+                Engine.Run(Number(args[0]));
+                return string.Empty;
+            case "click":
+                Engine.PressMouse(Number(args[0]), Number(args[1]));
+                return Frames(string.Empty);
+            case "move":
+                Engine.SetMousePosition(Number(args[0]), Number(args[1]));
+                return Frames(string.Empty);
+            case "press":
+            case "enter":
+            case "exit":
+                return Frames(Act(command, rest, null));
+            case "set":
+                int last = rest.LastIndexOf(' ');
+                return Frames(Act(command, rest.Substring(0, last), rest.Substring(last + 1)));
+            case "show":
+                return Show(rest);
+            case "clipboard":
+                if (rest.Length == 0)
+                {
+                    return Engine.Clipboard;
+                }
+                Engine.Clipboard = rest;
+                return string.Empty;
+            case "pause":
+                Engine.SetPaused(true);
+                return string.Empty;
+            case "resume":
+                Engine.SetPaused(false);
+                return Frames(string.Empty);
+            case "quit":
+                Engine.SetPaused(true);
+                HasQuit = true;
+                return string.Empty;
+            case "":
+                return string.Empty;
+            default:
+                return "unknown command: " + command;
+        }
+    }
+
+    /// <summary>
+    /// A command's effect shows after a frame or two; only wait runs more.
+    /// </summary>
+    private static string Frames(string result)
+    {
+        for (int i = 0; i < FramesPerCommand; i++)
+        {
+            Engine.Frame();
+        }
+        return result;
     }
 
     private static float Number(string word)
@@ -154,8 +164,13 @@ public class GameHost
     /// press: the Button's onClick when interactable, else the pointer click/down handlers.
     /// enter/exit: the pointer enter/exit handlers. set: a Slider's value.
     /// </summary>
-    private static string Act(string command, GameObject go, string value)
+    private static string Act(string command, string name, string value)
     {
+        GameObject go = FindActive(name);
+        if (go == null)
+        {
+            return "no active object: " + name;
+        }
         var eventData = new PointerEventData();
         bool handled = false;
         if (command == "set")
@@ -168,39 +183,41 @@ public class GameHost
             slider.value = Number(value);
             return string.Empty;
         }
-        if (command == "press")
+        Button button = go.GetComponent<Button>();
+        if (command == "press" && button != null && button.interactable)
         {
-            Button button = go.GetComponent<Button>();
-            if (button != null && button.interactable)
-            {
-                button.onClick.Invoke();
-                return string.Empty;
-            }
+            button.onClick.Invoke();
+            return string.Empty;
         }
         foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
         {
-            if (command == "press" && behaviour is IPointerClickHandler)
+            if (command == "press" && behaviour is IPointerClickHandler click)
             {
-                ((IPointerClickHandler)behaviour).OnPointerClick(eventData);
-                handled = true;
+                click.OnPointerClick(eventData);
             }
-            else if (command == "press" && behaviour is IPointerDownHandler)
+            else if (command == "press" && behaviour is IPointerDownHandler down)
             {
-                ((IPointerDownHandler)behaviour).OnPointerDown(eventData);
-                handled = true;
+                down.OnPointerDown(eventData);
             }
-            else if (command == "enter" && behaviour is IPointerEnterHandler)
+            else if (command == "enter" && behaviour is IPointerEnterHandler enter)
             {
-                ((IPointerEnterHandler)behaviour).OnPointerEnter(eventData);
-                handled = true;
+                enter.OnPointerEnter(eventData);
             }
-            else if (command == "exit" && behaviour is IPointerExitHandler)
+            else if (command == "exit" && behaviour is IPointerExitHandler exit)
             {
-                ((IPointerExitHandler)behaviour).OnPointerExit(eventData);
-                handled = true;
+                exit.OnPointerExit(eventData);
             }
+            else
+            {
+                continue;
+            }
+            handled = true;
         }
-        return handled ? string.Empty : "nothing to " + command + " on " + go.name;
+        if (handled)
+        {
+            return string.Empty;
+        }
+        return button != null && command == "press" ? "not interactable: " + go.name : "nothing to " + command + " on " + go.name;
     }
 
     /// <summary>
@@ -234,13 +251,14 @@ public class GameHost
     /// Every active, enabled Text as "path: text" and every live enemy with its screen position
     /// and HP, under the named object when one is given. Paths shared by several objects get #k.
     /// </summary>
-    private static void Show(GameObject under, string name, StringBuilder output)
+    private static string Show(string name)
     {
+        GameObject under = name.Length > 0 ? FindActive(name) : null;
         if (name.Length > 0 && under == null)
         {
-            output.Append("no active object: " + name);
-            return;
+            return "no active object: " + name;
         }
+        var output = new StringBuilder();
         var seen = new Dictionary<string, int>();
         foreach (GameObject go in Engine.GetAllObjects())
         {
@@ -273,6 +291,7 @@ public class GameHost
                     Math.Round(screen.x), Math.Round(screen.y), enemy.GetHP()));
             }
         }
+        return output.ToString();
     }
 
     private static bool IsUnder(Transform t, Transform root)

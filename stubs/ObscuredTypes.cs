@@ -7,8 +7,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int v) => new ObscuredInt { value = v };
         public static implicit operator int(ObscuredInt o) => o.value;
-        public override string ToString() => value.ToString();
-        public string ToString(string format) => value.ToString(format);
     }
 
     public struct ObscuredUInt
@@ -17,7 +15,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredUInt(uint v) => new ObscuredUInt { value = v };
         public static implicit operator uint(ObscuredUInt o) => o.value;
-        public override string ToString() => value.ToString();
     }
 
     public struct ObscuredBool
@@ -26,7 +23,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredBool(bool v) => new ObscuredBool { value = v };
         public static implicit operator bool(ObscuredBool o) => o.value;
-        public override string ToString() => value.ToString();
     }
 
     public struct ObscuredDouble

@@ -171,7 +171,7 @@ public class ActiveAbilities : MonoBehaviour
             new Ability(AbilityType.TeamWork, "Team Work", "5", 1.6e7, 20, 600, "Team DPS x{0} for {1} seconds.", () => Artifacts.GetTeamWorkDPSMultiplier()),
             new Ability(AbilityType.Overcharge, "Overcharge", "6", 3.2e8, 15, 900, "Click damage x{0} for {1} seconds.", () => Artifacts.GetAdditionalOverchargedMultiplier()),
             new Ability(AbilityType.AugmentedAim, "Augmented Aim", "7", 6.4e9, 15, 1200, "Critical strike chance x{0} for {1} seconds.", () => Artifacts.GetAdditionalAugmentedAim()),
-            new Ability(AbilityType.ExplosiveShot, "Explosive Shot", "8", 1.28e11, 15, 1500, "Critical strikes deal x{0} damage for {1} seconds.", () => Artifacts.GetExplosiveShotsMultiplier()),
+            new Ability(AbilityType.ExplosiveShot, "Explosive Shot", "8", 1.28e11, 15, 1500, "Critical strike damage x{0} for {1} seconds.", () => Artifacts.GetExplosiveShotsMultiplier()),
             new Ability(AbilityType.DimensionShift, "Dimension Shift", "9", 2.56e12, 5, 1800, "Shifts the dimension: team DPS x{0} for good, more with every shift.", () => Artifacts.GetDimensionShiftMultiplier())
         };
         abilities[0].MakeAvailableForPurchase();

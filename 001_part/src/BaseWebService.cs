@@ -6,7 +6,7 @@ using System;
 /// BaseWebService is one platform or achievement source that ProfileManager channels its calls to.
 /// The events exist from construction, so ProfileManager can subscribe before Initialize.
 /// </summary>
-public abstract class BaseWebService : MonoBehaviour 
+public abstract class BaseWebService : MonoBehaviour
 {
 	public class LoadFromCloudEvent : UnityEvent<Version, int, string>{}
 	public class SaveToCloudCompleteEvent : UnityEvent<int>{}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's skills, the click pistol first, and the click damage and critical strikes built
-/// from them. Create it after Heroes, GoldBank and UIButtonBuyMultiple, and before SaveLoad.
+/// from them. Create it after GoldBank and UIButtonBuyMultiple, and before SaveLoad.
 /// </summary>
 public class Skills : MonoBehaviour
 {

@@ -6,16 +6,15 @@ using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using BelbeRia;
-using UnityEngine;
 
 /// <summary>
 /// Keeps one player account in memory. There is no website to enter a pair code on, so a device
 /// that asks for a code and confirms it joins that account. Requests carry the encrypted
-/// "content" form field (BelbeRia.Encryption.instance must be set); replies are plain JSON.
+/// "content" form field (BelbeRia.Encryption.instance must be set: in the game's process it is the
+/// game's own); replies are plain JSON.
 /// </summary>
 public class CloudServer
 {
@@ -65,11 +64,9 @@ public class CloudServer
             string reply;
             try
             {
-                JsonElement p = JsonDocument.Parse(Encryption.DecryptString(ReadContent(c.Request))).RootElement;
-                lock (this)
-                {
-                    reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), p);
-                }
+                string body = new StreamReader(c.Request.InputStream).ReadToEnd();
+                JsonElement p = JsonDocument.Parse(Encryption.DecryptString(HttpUtility.ParseQueryString(body)["content"])).RootElement;
+                reply = Answer(c.Request.Url.AbsolutePath.Trim('/'), p);
             }
             catch (Exception e)
             {
@@ -80,17 +77,6 @@ public class CloudServer
             c.Response.OutputStream.Write(bytes, 0, bytes.Length);
             c.Response.Close();
         }
-    }
-
-    // The "content" field of a urlencoded or multipart form.
-    static string ReadContent(HttpListenerRequest request)
-    {
-        string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-        if (!request.ContentType.StartsWith("multipart/form-data"))
-        {
-            return HttpUtility.ParseQueryString(body)["content"];
-        }
-        return Regex.Match(body, "name=\"?content\"?[^\\r]*\\r\\n(?:[^\\r]+\\r\\n)*\\r\\n([^\\r]*)\\r\\n").Groups[1].Value;
     }
 
     string Answer(string service, JsonElement p)
@@ -160,24 +146,21 @@ public class CloudServer
         return JsonSerializer.Serialize(reply, jsonOptions);
     }
 
-    // Runs until killed: settings from host/settings.json (each key overridable by GAME_<KEY>),
-    // the port from webServiceUrl or "--port N".
+    // Runs until killed: settings from host/settings.json, copied next to the program (each key
+    // overridable by GAME_<KEY>), the port from webServiceUrl or "--port N".
     public static void Main(string[] args)
     {
-        string dir = Directory.GetCurrentDirectory();
-        while (!File.Exists(Path.Combine(dir, "host", "settings.json")))
-        {
-            dir = Path.GetDirectoryName(dir);
-        }
-        Dictionary<string, JsonElement> settings = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(dir, "host", "settings.json")));
+        Dictionary<string, JsonElement> settings = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
         Func<string, string> setting = key => Environment.GetEnvironmentVariable("GAME_" + key.ToUpperInvariant()) ?? settings[key].ToString();
 
-        Encryption encryption = new GameObject("Encryption").AddComponent<Encryption>();
-        encryption.k = setting("encryptionKey");
-        encryption.iv = int.Parse(setting("encryptionIV"));
-        encryption.keySize = int.Parse(setting("encryptionKeySize"));
-        encryption.cipherMode = Enum.Parse<System.Security.Cryptography.CipherMode>(setting("cipherMode"));
-        encryption.paddingMode = Enum.Parse<System.Security.Cryptography.PaddingMode>(setting("paddingMode"));
+        Encryption.instance = new Encryption
+        {
+            k = setting("encryptionKey"),
+            iv = int.Parse(setting("encryptionIV")),
+            keySize = int.Parse(setting("encryptionKeySize")),
+            cipherMode = Enum.Parse<System.Security.Cryptography.CipherMode>(setting("cipherMode")),
+            paddingMode = Enum.Parse<System.Security.Cryptography.PaddingMode>(setting("paddingMode"))
+        };
 
         int port = args.Length == 2 && args[0] == "--port" ? int.Parse(args[1]) : new Uri(setting("webServiceUrl")).Port;
         new CloudServer(port).Start();

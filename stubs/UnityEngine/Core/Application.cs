@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android, WebGLPlayer
+        LinuxPlayer, IPhonePlayer, Android, WebGLPlayer
     }
 
     public static class Application

@@ -1,13 +1,9 @@
-// Stand-in for Unity's YieldInstruction, Coroutine and WaitForSeconds.
+// Stand-in for Unity's Coroutine and WaitForSeconds.
 using System.Collections;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -19,7 +15,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
 

@@ -8,11 +8,6 @@ namespace UnityEngine
             Engine.LogLines.Add(message?.ToString());
         }
 
-        public static void LogWarning(object message)
-        {
-            Engine.LogLines.Add("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Engine.LogLines.Add("Error: " + message);

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -126,8 +125,8 @@ namespace UnityEngine
             }
             foreach (var c in coroutines.ToArray())
             {
-                if (!c.done && Time.frameCount >= c.resumeFrame && Time.time >= c.resumeTime
-                    && (c.wait == null || c.wait is WWW w && w.isDone || c.wait is Coroutine k && k.done))
+                if (!c.done && (c.owner.destroyed || Time.frameCount >= c.resumeFrame && Time.time >= c.resumeTime
+                    && (c.wait == null || c.wait is WWW w && w.isDone || c.wait is Coroutine k && k.done)))
                 {
                     Step(c);
                 }
@@ -475,7 +474,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(true) { name = source.name, tag = source.tag, layer = source.layer };
+            var go = new GameObject { name = source.name, tag = source.tag };
             go.active = source.activeSelf;
             map[source] = go;
             objects.Add(go);
@@ -559,7 +558,7 @@ namespace UnityEngine
             }
             if (IsEvent(t))
             {
-                return Activator.CreateInstance(t);
+                return Activator.CreateInstance(t, true);
             }
             if (value is Array array)
             {
@@ -579,16 +578,11 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (t.Namespace == "System.Collections.Generic")
-            {
-                return Activator.CreateInstance(t, value);
-            }
             if (!t.IsSerializable || t.Namespace?.StartsWith("System") == true)
             {
                 return value;
             }
-            var clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+            var clone = Activator.CreateInstance(t, true);
             map[value] = clone;
             CopyFields(value, clone, t, map);
             return clone;

@@ -12,37 +12,25 @@ namespace UnityEngine
         internal bool active = true;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            bool rect = components.Contains(typeof(RectTransform));
-            transform = rect ? new RectTransform() : new Transform();
-            transform.gameObject = this;
+            transform = new Transform { gameObject = this };
             this.components.Add(transform);
             Engine.Register(this);
-            foreach (var type in components.Where(t => t != typeof(RectTransform) && t != typeof(Transform)))
+            foreach (var type in components)
             {
                 AddComponent(type);
             }
         }
 
         // Used by Instantiate: no transform yet, not registered.
-        internal GameObject(bool bare)
+        internal GameObject()
         {
         }
 
         public Transform transform { get; internal set; }
-
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
 
         public bool activeSelf
         {
@@ -63,11 +51,6 @@ namespace UnityEngine
             bool was = activeInHierarchy;
             active = value;
             Engine.ActivationChanged(this, was);
-        }
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
         }
 
         public T AddComponent<T>() where T : Component
@@ -108,31 +91,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false).FirstOrDefault();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(this, includeInactive, list);
-            return list.ToArray();
-        }
-
-        static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
-        {
-            if (!includeInactive && !go.activeInHierarchy)
-            {
-                return;
-            }
-            list.AddRange(go.components.OfType<T>());
-            foreach (var child in go.transform.children)
-            {
-                Collect(child.gameObject, includeInactive, list);
-            }
         }
     }
 }

@@ -27,11 +27,6 @@ namespace UnityEngine
             Engine.StopCoroutines(this, c => c.methodName == methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, c => true);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.InvokeRepeating(this, methodName, time, repeatRate);

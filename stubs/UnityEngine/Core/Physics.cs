@@ -15,7 +15,7 @@ namespace UnityEngine
             dir = direction.normalized;
         }
 
-        public Vector3 origin { get; set; }
+        public Vector3 origin { get; }
 
         public Vector3 direction
         {
@@ -28,7 +28,7 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
+        internal float distance;
     }
 
     public static class Physics

@@ -55,7 +55,7 @@ namespace UnityEngine
             return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
+        static void DeleteKey(string key)
         {
             store.ints.Remove(key);
             store.floats.Remove(key);

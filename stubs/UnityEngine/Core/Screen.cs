@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1280;
         public static int height { get; internal set; } = 720;
-        public static bool fullScreen { get; set; }
+        public static bool fullScreen { get; private set; }
 
         public static Resolution currentResolution
         {

@@ -5,10 +5,6 @@ namespace UnityEngine
     {
         public string text;
 
-        public GUIContent()
-        {
-        }
-
         public GUIContent(string text)
         {
             this.text = text;

@@ -6,6 +6,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get { return Engine.FrameSeconds; } }
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 }

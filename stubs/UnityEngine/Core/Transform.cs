@@ -1,10 +1,9 @@
 // Stand-in for Unity's UnityEngine.Transform: hierarchy and local/world pose.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -19,7 +18,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get { return parentT == null ? this : parentT.root; }
         }
@@ -38,11 +37,6 @@ namespace UnityEngine
         {
             parentT?.children.Remove(this);
             parentT?.children.Insert(0, this);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
         }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
@@ -84,12 +78,12 @@ namespace UnityEngine
             get { return rotation * Vector3.forward; }
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             return position + rotation * Vector3.Scale(lossyScale, p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             return Vector3.Scale(Vector3.Inverse(lossyScale), Quaternion.Inverse(rotation) * (p - position));
         }

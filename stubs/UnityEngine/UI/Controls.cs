@@ -21,19 +21,19 @@ namespace UnityEngine.UI
         }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-        bool on;
+        bool toggled;
 
         // Raises onValueChanged only when the value changes.
         public bool isOn
         {
-            get { return on; }
+            get { return toggled; }
             set
             {
-                if (on == value)
+                if (toggled == value)
                 {
                     return;
                 }
-                on = value;
+                toggled = value;
                 onValueChanged.Invoke(value);
             }
         }
