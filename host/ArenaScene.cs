@@ -281,12 +281,6 @@ public static class ArenaScene
             slider.onValueChanged.AddListener(value => handle.text = value.ToString());
         }
 
-        GameObject muteGO = Clickable("MuteButton", t, "Mute");
-        var mute = muteGO.AddComponent<UIButtonMute>();
-        mute.imageSymbol = muteGO.GetComponent<Image>();
-        mute.audioMixer = audioMixer;
-        mute.musicAudioSource = Obj("Music", null).AddComponent<AudioSource>();
-
         GameObject fullscreenGO = Clickable("FullscreenButton", t, "Fullscreen");
         var fullscreen = fullscreenGO.AddComponent<UIButtonFullscreen>();
         fullscreen.imageSymbol = fullscreenGO.GetComponent<Image>();
@@ -440,6 +434,12 @@ public static class ArenaScene
         buyMultiple.textHint = Label("BuyMultipleHint", buyMultiple.transform);
 
         Btn("SettingsButton", t, "Settings").onClick.AddListener(popUpSettings.Show);
+        // On the HUD, so the saved mute reaches the mixer and the music at start.
+        GameObject muteGO = Clickable("MuteButton", t, "Mute");
+        var mute = muteGO.AddComponent<UIButtonMute>();
+        mute.imageSymbol = muteGO.GetComponent<Image>();
+        mute.audioMixer = audioMixer;
+        mute.musicAudioSource = Obj("Music", null).AddComponent<AudioSource>();
         UI("BackToClose", t).AddComponent<BackToClose>().saveLoad = saveLoad;
     }
 

@@ -1,0 +1,155 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using BelbeRia;
+using UnityEngine;
+using Xunit;
+
+public class CloudTests
+{
+    // Job: the Pair Device button shows a code, confirming pairs, the next scene load shows it paired.
+    [Fact]
+    public void PairDeviceShowsCodeAndPairs()
+    {
+        WithCloud((game, server) =>
+        {
+            Match code = Regex.Match(Pair(game), @"Your pair code is\\n(\d+)\\n");
+            Assert.True(code.Success);
+            Assert.True(TG_Services.IsPaired);
+            Assert.Equal(code.Groups[1].Value, PlayerPrefs.GetString("PairCode"));
+            Application.LoadLevel("Arena");
+            game.Do("wait 0.1");
+            game.Do("press SettingsButton");
+            Assert.Contains("DeviceSummary: Device Paired\\nCloud Save Active", game.Do("show PopUpSettings"));
+            Assert.StartsWith("no active object", game.Do("show PairDeviceButton"));
+        });
+    }
+
+    // Job: a save reaches the cloud and a second, freshly paired game starts with it.
+    [Fact]
+    public void SaveReachesCloudAndSecondGameLoadsIt()
+    {
+        WithCloud((game, server) =>
+        {
+            Pair(game);
+            game.Do("press CloseSettingsButton");
+            for (int i = 0; i < 200 && GoldBank.TotalGold() < 5; i++)
+            {
+                Match enemy = Regex.Match(game.Do("show Arena"), @"at (\S+) (\S+) HP");
+                game.Do(enemy.Success ? "click " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value : "wait 0.5");
+            }
+            game.Do("press SkillBuyButton");
+            Assert.Contains("SkillLevel: LVL 1", game.Do("show SkillPanel"));
+            game.Do("pause");
+            game.Do("resume");
+            Assert.Equal(PlayerPrefs.GetString("SaveFile"), server.saveCode);
+            Assert.Equal(PlayerPrefs.GetInt("CloudTimestamp"), server.cloudTimestamp);
+            using (var second = new TestGame())
+            {
+                Assert.Contains("SkillLevel: LVL 0", second.Do("show SkillPanel"));
+                Pair(second);
+                second.Do("wait 0.2");
+                Assert.Contains("SkillLevel: LVL 1", second.Do("show SkillPanel"));
+                Assert.Equal(server.saveCode, PlayerPrefs.GetString("SaveFile"));
+            }
+        });
+    }
+
+    // Job: stats reach the server within a minute of game time.
+    [Fact]
+    public void StatsReachServerWithinAMinute()
+    {
+        WithCloud((game, server) =>
+        {
+            Pair(game);
+            game.Do("pause");
+            game.Do("resume");
+            game.Do("wait 60");
+            long maxArena;
+            Assert.True(server.stats.TryGetValue("max_arena", out maxArena));
+            Assert.Equal(Arena.GetMaxArenaIndex(), maxArena);
+        });
+    }
+
+    // Job: with the stand-in stopped the game runs on and pairing says the cloud is unreachable.
+    [Fact]
+    public void UnreachableCloudIsReportedAndGameRuns()
+    {
+        WithCloud((game, server) =>
+        {
+            server.Stop();
+            game.Do("press SettingsButton");
+            game.Do("press PairDeviceButton");
+            Assert.Contains("PairMessage: Cloud Not Reachable", game.Do("show PopUpPairDevice"));
+            Assert.StartsWith("not interactable", game.Do("press PairConfirmButton"));
+            game.Do("press PairCloseButton");
+            Assert.Contains("PairDeviceButtonCaption: Pair Device", game.Do("show PopUpSettings"));
+            Assert.False(PlayerPrefs.HasKey("PairCode"));
+            game.Do("press CloseSettingsButton");
+            game.Do("wait 2");
+            Assert.Contains("enemy", game.Do("show Arena"));
+        });
+    }
+
+    // Rules: the cloud keeps the newer version against a plain save, a forced save replaces it.
+    [Fact]
+    public void CloudKeepsNewerVersionUnlessForced()
+    {
+        WithCloud((game, server) =>
+        {
+            Pair(game);
+            game.Do("press CloseSettingsButton");
+            UnityEngine.Object.FindObjectOfType<Arena>().FromJson(new JSONObject("{\"arenaIndex\":2}"));
+            game.Do("pause");
+            game.Do("resume");
+            Assert.Equal("0.2", server.version);
+            string cloudSave = server.saveCode;
+            Arena.RequestPrevArena();
+            game.Do("pause");
+            game.Do("resume");
+            Assert.Equal("0.1", PlayerPrefs.GetString("SaveVersion"));
+            Assert.Equal("0.2", server.version);
+            Assert.Equal(cloudSave, server.saveCode);
+            game.Do("press SettingsButton");
+            game.Do("press ResetAllProgressButton");
+            game.Do("press YesButton");
+            game.Do("wait 0.1");
+            Assert.Equal("0.0", server.version);
+            Assert.Equal(PlayerPrefs.GetString("SaveFile"), server.saveCode);
+        });
+    }
+
+    private static string Pair(TestGame game)
+    {
+        game.Do("press SettingsButton");
+        game.Do("press PairDeviceButton");
+        string shown = game.Do("show PairMessage");
+        game.Do("press PairConfirmButton");
+        return shown;
+    }
+
+    private static void WithCloud(Action<TestGame, CloudServer> test)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string url = Environment.GetEnvironmentVariable("GAME_WEBSERVICEURL");
+        Environment.SetEnvironmentVariable("GAME_WEBSERVICEURL", "http://127.0.0.1:" + port + "/");
+        var server = new CloudServer(port);
+        server.Start();
+        try
+        {
+            using (var game = new TestGame())
+            {
+                test(game, server);
+            }
+        }
+        finally
+        {
+            server.Stop();
+            Environment.SetEnvironmentVariable("GAME_WEBSERVICEURL", url);
+        }
+    }
+}

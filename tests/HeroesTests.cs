@@ -1,0 +1,292 @@
+using System;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class HeroesTests
+{
+    private const string PulseBuy = "press Pulse Pistol/HeroBuyButton";
+
+    // Job: the pistol's row buys a level when gold allows, and its upgrades become buyable at their levels.
+    [Fact]
+    public void PistolRowBuysLevelsAndUnlocksUpgradesAtTheirLevels()
+    {
+        using (var game = new TestGame())
+        {
+            Skill pistol = Skills.GetClickPistolSkill();
+            Assert.Equal("not interactable: SkillBuyButton", game.Do("press SkillBuyButton"));
+            EarnGold(game, 5);
+            double gold = GoldBank.TotalGold();
+            double cost = double.Parse(Shown(game, "SkillBuyValue"));
+            game.Do("press SkillBuyButton");
+            Assert.Equal(1, pistol.curLevel);
+            Assert.Equal(gold - cost, GoldBank.TotalGold());
+            Assert.Equal("DMG 2", Shown(game, "SkillDamage"));
+            Assert.Equal("2", Shown(game, "ClickDamage"));
+
+            // Levels 2 to 10 cost 62; the upgrade at level 10 costs 50: one gold short of it.
+            AddGold(game, 62 + 49 - GoldBank.TotalGold());
+            for (int i = 0; i < 8; i++)
+            {
+                game.Do("press SkillBuyButton");
+            }
+            Assert.Equal(Upgrade.State.Disabled, pistol.upgrades[0].GetState());
+            game.Do("press SkillBuyButton");
+            Assert.Equal(10, pistol.curLevel);
+            Assert.Equal(Upgrade.State.AvailableForPurchase, pistol.upgrades[0].GetState());
+            Assert.Equal("50", Shown(game, "SkillBuyValue"));
+            Assert.Equal("not interactable: SkillBuyButton", game.Do("press SkillBuyButton"));
+            AddGold(game, 1);
+            game.Do("press SkillBuyButton");
+            Assert.Equal(10, pistol.curLevel);
+            Assert.True(pistol.upgrades[0].IsPurchased());
+            Assert.Equal(0, GoldBank.TotalGold());
+            Assert.Equal("DMG 22", Shown(game, "SkillDamage"));
+        }
+    }
+
+    // Job: a hero's row hires and levels it, and a hired hero damages enemies on its own at its DPS.
+    [Fact]
+    public void HeroRowHiresALevelsAHeroThatDamagesEnemiesAtItsDPS()
+    {
+        using (var game = new TestGame())
+        {
+            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            AddGold(game, 45 + 48);
+            Assert.Equal("HIRE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("45", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            game.Do(PulseBuy);
+            Assert.Equal("LVL 1", Shown(game, "Pulse Pistol/HeroLevel"));
+            Assert.Equal("LVL UP", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("48", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            game.Do(PulseBuy);
+            Assert.Equal(2, (int)hero.curLevel);
+            Assert.Equal(0, GoldBank.TotalGold());
+            Assert.Equal("DPS 8", Shown(game, "Pulse Pistol/HeroDPS"));
+            Assert.Equal(8, Heroes.GetDPS());
+
+            // Tough blocks, so no shot is wasted on a kill.
+            game.Do("wait 3");
+            Assert.NotEmpty(Arena.GetBoxEnemies());
+            foreach (BoxEnemy enemy in Arena.GetBoxEnemies())
+            {
+                enemy.SetMaxHP(1000, enemy.enemyType);
+            }
+            double hp = Arena.RemainingArenaHP();
+            game.Do("wait 3");
+            Assert.InRange(hp - Arena.RemainingArenaHP(), 8 * 2.5, 8 * 3.5);
+        }
+    }
+
+    // Job: an upgrade reached by level becomes available and, bought, changes DPS as its mods say.
+    [Fact]
+    public void HeroUpgradeReachedByLevelIsBoughtAndDoublesDPS()
+    {
+        using (var game = new TestGame())
+        {
+            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            AddGold(game, LevelCosts(0, 10) + 720);
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Equal(Upgrade.State.Disabled, hero.GetUpgrade(0).GetState());
+                game.Do(PulseBuy);
+            }
+            Assert.Equal(Upgrade.State.AvailableForPurchase, hero.GetUpgrade(0).GetState());
+            Assert.Equal("UPGRADE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("720", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            double dps = hero.GetDPS();
+            game.Do(PulseBuy);
+            Assert.Equal(10, (int)hero.curLevel);
+            Assert.True(hero.GetUpgrade(0).IsPurchased());
+            Assert.Equal(0, GoldBank.TotalGold());
+            Assert.Equal(2 * dps, hero.GetDPS());
+            Assert.Equal("DPS " + 2 * dps, Shown(game, "Pulse Pistol/HeroDPS"));
+        }
+    }
+
+    // Job: level 100 needs a promotion that raises the rank.
+    [Fact]
+    public void Level100NeedsAPromotionThatRaisesTheRank()
+    {
+        using (var game = new TestGame())
+        {
+            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            AddGold(game, 1e7);
+            for (int i = 0; i < 104; i++)
+            {
+                game.Do(PulseBuy);
+            }
+            Assert.Equal(100, (int)hero.curLevel);
+            Assert.Equal(1, hero.GetRank());
+            Assert.True(hero.PromotionAvailable());
+            Assert.Equal("PROMOTE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            game.Do(PulseBuy);
+            Assert.Equal(100, (int)hero.curLevel);
+            Assert.Equal(2, hero.GetRank());
+            Assert.Equal(1, Object.FindObjectOfType<Stats>().GetStat("Total Promotions").value);
+            game.Do(PulseBuy);
+            Assert.Equal(101, (int)hero.curLevel);
+        }
+    }
+
+    // Job: the buy modes x1 / xU / xP / Max change how many levels one press buys and the cost shown.
+    [Fact]
+    public void BuyModesChangeLevelsPerPressAndCostShown()
+    {
+        using (var game = new TestGame())
+        {
+            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            AddGold(game, 1e7);
+            Assert.Equal("x1", Shown(game, "BuyMultipleLabel"));
+            Assert.Equal("45", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            game.Do("press BuyMultiple");
+            Assert.Equal("xU", Shown(game, "BuyMultipleLabel"));
+            Assert.Equal("x10", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal(ClickerUtils.FormatValue(LevelCosts(0, 10)), Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.Equal("x10", Shown(game, "SkillBuyCaption"));
+            game.Do(PulseBuy);
+            Assert.Equal(10, (int)hero.curLevel);
+            Assert.Equal(1e7 - LevelCosts(0, 10), GoldBank.TotalGold());
+
+            game.Do("press BuyMultiple");
+            game.Do(PulseBuy);
+            Assert.Equal("xP", Shown(game, "BuyMultipleLabel"));
+            Assert.Equal("x90", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            game.Do("press BuyMultiple");
+            Assert.Equal("Max", Shown(game, "BuyMultipleLabel"));
+            string caption = Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption");
+            int count = int.Parse(caption.Substring(1));
+            Assert.True(count > 90, caption);
+            double gold = GoldBank.TotalGold();
+            Assert.Equal(ClickerUtils.FormatValue(hero.LevelUpCost()), Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            double cost = hero.LevelUpCost();
+            game.Do(PulseBuy);
+            Assert.Equal(10 + count, (int)hero.curLevel);
+            Assert.Equal(2, hero.GetRank());
+            Assert.Equal(gold - cost, GoldBank.TotalGold());
+
+            game.Do("press BuyMultiple");
+            Assert.Equal("x1", Shown(game, "BuyMultipleLabel"));
+            Assert.Equal("LVL UP", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+        }
+    }
+
+    // Job: heroes and the pistol survive a save and a restart, and reset on time warp.
+    [Fact]
+    public void HeroesAndPistolSurviveRestartAndResetOnTimeWarp()
+    {
+        using (var game = new TestGame())
+        {
+            AddGold(game, 5 + 5 + 45 + 48);
+            game.Do("press SkillBuyButton");
+            game.Do("press SkillBuyButton");
+            game.Do(PulseBuy);
+            game.Do(PulseBuy);
+            game.Do("quit");
+            game.Restart();
+            Assert.Equal(2, Skills.GetClickPistolSkill().curLevel);
+            Assert.Equal(2, (int)Object.FindObjectOfType<Heroes>().heroes[0].curLevel);
+            Assert.Equal("LVL 2", Shown(game, "SkillLevel"));
+            Assert.Equal("DPS 8", Shown(game, "Pulse Pistol/HeroDPS"));
+
+            Object.FindObjectOfType<NewGamePlus>().DoTimeWarp();
+            game.Do("wait 0.1");
+            Assert.Equal(0, Skills.GetClickPistolSkill().curLevel);
+            Assert.Equal(0, Object.FindObjectOfType<Heroes>().GetTotalPurchasedHeroes());
+            Assert.Equal("HIRE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("LVL 0", Shown(game, "SkillLevel"));
+            game.Restart();
+            Assert.Equal(0, Heroes.GetDPS());
+            Assert.Equal("DMG 1", Shown(game, "SkillDamage"));
+        }
+    }
+
+    // Rules: click damage composes the pistol's upgrades, the heroes' click damage and the critical mods.
+    [Fact]
+    public void ClickDamageAndCriticalsComposeBoughtUpgrades()
+    {
+        using (var game = new TestGame())
+        {
+            AddGold(game, 1e7);
+            game.Do("press BuyMultiple");
+            Assert.Equal(0.05, Skills.GetCriticalChance(), 9);
+            Assert.Equal(2, Skills.GetCriticalMultiplier());
+            for (int i = 0; i < 8; i++)
+            {
+                game.Do("press SkillBuyButton");
+                game.Do(PulseBuy);
+            }
+            Assert.Equal(75, Skills.GetClickPistolSkill().curLevel);
+            Assert.Equal(4, Skills.GetClickPistolSkill().curPurchasedUpgrades);
+            Assert.Equal(0.10, Skills.GetCriticalChance(), 9);
+            Assert.Equal(3, Skills.GetCriticalMultiplier());
+            Assert.Equal(76 * 4 * 1.1, Skills.GetClickDamage(false), 9);
+            Assert.Equal(76 * 4 * 1.1 * 3, Skills.GetClickDamage(true), 9);
+            Assert.Equal(ClickerUtils.FormatValue(76 * 4 * 1.1), Shown(game, "ClickDamage"));
+        }
+    }
+
+    // Rules: the team's DPS total, and the gold find and united front of bought upgrades.
+    [Fact]
+    public void TeamTotalsAndTeamWideUpgradesApply()
+    {
+        using (var game = new TestGame())
+        {
+            Heroes heroes = Object.FindObjectOfType<Heroes>();
+            Hero pulse = heroes.heroes[0];
+            AddGold(game, 1e8);
+            game.Do("press BuyMultiple");
+            game.Do(PulseBuy);
+            for (int i = 0; i < 8; i++)
+            {
+                Assert.Equal(1, Heroes.GetGoldFindMultiplier());
+                game.Do("press Flak Cannon/HeroBuyButton");
+            }
+            Assert.Equal(1.1, Heroes.GetGoldFindMultiplier(), 9);
+            for (int i = 0; i < 7; i++)
+            {
+                game.Do("press Spread Rifle/HeroBuyButton");
+            }
+            double dps = pulse.GetDPS();
+            game.Do("press Spread Rifle/HeroBuyButton");
+            Assert.Equal(1.1, Heroes.GetUnitedFrontMultiplier(), 9);
+            Assert.InRange(pulse.GetDPS(), dps * 1.1 - 1, dps * 1.1);
+            Assert.Equal("DPS " + ClickerUtils.FormatValue(pulse.GetDPS()), Shown(game, "Pulse Pistol/HeroDPS"));
+            Assert.Equal(3, heroes.GetTotalPurchasedHeroes());
+            Assert.Equal(pulse.GetDPS() + heroes.heroes[1].GetDPS() + heroes.heroes[2].GetDPS(), Heroes.GetDPS());
+        }
+    }
+
+    private static double LevelCosts(int from, int to)
+    {
+        double total = 0;
+        for (int level = from; level < to; level++)
+        {
+            total += Math.Floor(45 * Math.Pow(1.08, level));
+        }
+        return total;
+    }
+
+    private static void AddGold(TestGame game, double gold)
+    {
+        GoldBank.AddGold(gold);
+        game.Do("wait 0.3");
+    }
+
+    private static void EarnGold(TestGame game, double gold)
+    {
+        for (int i = 0; i < 300 && GoldBank.TotalGold() < gold; i++)
+        {
+            string enemy = Array.Find(game.Do("show").Split('\n'), line => line.StartsWith("enemy "));
+            string[] words = enemy == null ? null : enemy.Split(' ');
+            game.Do(enemy == null ? "wait 0.5" : "click " + words[3] + " " + words[4]);
+        }
+        game.Do("wait 4");
+    }
+
+    private static string Shown(TestGame game, string name)
+    {
+        string line = game.Do("show " + name).Split('\n')[0];
+        return line.Substring(line.IndexOf(": ") + 2);
+    }
+}
