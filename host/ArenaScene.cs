@@ -97,12 +97,15 @@ public static class ArenaScene
 
         goldPrefab = Obj("Gold", prefabs);
         goldPrefab.tag = "Gold";
+        // Small pickups: Gold and TimeCube scale their colliders up tenfold once dropped.
+        goldPrefab.transform.localScale = Vector3.one * 0.2f;
         goldPrefab.AddComponent<Renderer>();
         goldPrefab.AddComponent<TweenPosition>();
         goldPrefab.AddComponent<Gold>();
 
         timeCubePrefab = Obj("TimeCube", prefabs);
         timeCubePrefab.tag = "TimeCube";
+        timeCubePrefab.transform.localScale = Vector3.one * 0.2f;
         timeCubePrefab.AddComponent<Renderer>();
         timeCubePrefab.AddComponent<TimeCube>();
 

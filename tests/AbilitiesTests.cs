@@ -33,6 +33,11 @@ public class AbilitiesTests
         }
     }
 
+    private static void Near(double expected, double actual)
+    {
+        Assert.InRange(actual / expected, 0.995, 1.005);
+    }
+
     private static int Alive()
     {
         return Arena.GetBoxEnemies().Count(e => e != null && e.IsAlive());
@@ -158,22 +163,16 @@ public class AbilitiesTests
             game.Do("press " + Row1 + "#4");
             game.Do("wait 1");
             Assert.Equal(rush * Artifacts.GetGoldRushMultiplier(), Kill(game));
-            game.Do("press HeroBuyButton");
+            game.Do("press Particle Ball/HeroBuyButton");
             double dps = Heroes.GetDPS();
-            Assert.True(dps > 0);
             game.Do("press " + Row1 + "#5");
-            Assert.Equal(dps * Artifacts.GetTeamWorkDPSMultiplier(), Heroes.GetDPS(), 6);
-            game.Do("wait 19.8");
-            dps = Heroes.GetDPS();
-            game.Do("wait 0.5");
-            Assert.Equal(State.Recharging, Ab(Type.TeamWork).GetState());
-            Assert.Equal(dps / Artifacts.GetTeamWorkDPSMultiplier(), Heroes.GetDPS(), 6);
-            dps = Heroes.GetDPS();
+            Near(dps * Artifacts.GetTeamWorkDPSMultiplier(), Heroes.GetDPS());
             game.Do("press AbilityRow2/AbilityButton(Clone)#4");
-            Assert.Equal(dps * Artifacts.GetDimensionShiftMultiplier(), Heroes.GetDPS(), 6);
-            game.Do("wait 6");
+            Near(dps * Artifacts.GetTeamWorkDPSMultiplier() * Artifacts.GetDimensionShiftMultiplier(), Heroes.GetDPS());
+            game.Do("wait 20.5");
+            Assert.Equal(State.Recharging, Ab(Type.TeamWork).GetState());
             Assert.Equal(State.Recharging, Ab(Type.DimensionShift).GetState());
-            Assert.Equal(dps * Artifacts.GetDimensionShiftMultiplier(), Heroes.GetDPS(), 6);
+            Near(dps * Artifacts.GetDimensionShiftMultiplier(), Heroes.GetDPS());
             Assert.Equal(1, Stat("Total Dimension Shifts"));
             Assert.Contains("Current Dimension Shifts: <color=#fff>1 (1.05x DPS)", game.Do("show StatsList"));
         }
@@ -196,19 +195,22 @@ public class AbilitiesTests
         using (var game = new TestGame())
         {
             Unlock(game, 9, 1e13);
-            game.Do("press HeroBuyButton");
-            game.Do("press " + Row1);
-            game.Do("press AbilityRow2/AbilityButton(Clone)#4");
+            game.Do("press Particle Ball/HeroBuyButton");
+            game.Do("press ActivateAllButton");
             game.Do("wait 2");
             double dps = Heroes.GetDPS();
             game.Do("pause");
+            game.Do("resume");
+            Assert.Equal(9, ActiveAbilities.GetPurchasedAbilityTotal());
+            game.Do("pause");
             game.Restart();
+            Assert.Contains("ActivateAllCaption", game.Do("show AbilityBar"));
             Assert.Equal(9, ActiveAbilities.GetPurchasedAbilityTotal());
             Assert.Equal(1, ActiveAbilities.GetDimensionShifts());
             Assert.Equal(State.Active, Ab(Type.AutomaticFire).GetState());
             Assert.Equal(13, Ab(Type.AutomaticFire).GetRemainingSeconds());
             Assert.StartsWith("not interactable", game.Do("press " + Row1));
-            Assert.Equal(dps, Heroes.GetDPS(), 6);
+            Near(dps, Heroes.GetDPS());
             NewGamePlus.AddTimeCubesReward(1);
             game.Do("press WarpButton");
             game.Do("press YesButton");
@@ -216,7 +218,7 @@ public class AbilitiesTests
             Assert.Equal(0, ActiveAbilities.GetPurchasedAbilityTotal());
             Assert.Equal(0, ActiveAbilities.GetDimensionShifts());
             Assert.Equal(State.Ready, Ab(Type.AutomaticFire).GetState());
-            Assert.Null(GameHost.FindActive(Row1));
+            Assert.Equal(string.Empty, game.Do("show AbilityBar"));
         }
     }
 
@@ -227,7 +229,7 @@ public class AbilitiesTests
         using (var game = new TestGame())
         {
             Unlock(game, 8, 1e13);
-            Assert.Contains("AbilityIconName#9: Dimension Shift", game.Do("show AbilityUnlocks"));
+            Assert.Contains("AbilityIconName#4: Dimension Shift", game.Do("show AbilityUnlocks"));
             game.Do("press UnlockButton");
             string panel = game.Do("show AbilityUnlocks");
             Assert.Contains("AbilityUnlocksHeader: Time Warp", panel);

@@ -56,6 +56,9 @@ public class ArenaTests
             game.Do("wait 0.3");
             Assert.Equal(0, GoldBank.TotalGold());
             game.Do("move " + at);
+            Vector3 counter = Camera.main.WorldToScreenPoint(WidgetGold.GetPosition());
+            Assert.Equal(640, counter.x, 0);
+            Assert.Equal(680, counter.y, 0);
             float before = Vector3.Distance(coin.transform.position, WidgetGold.GetPosition());
             game.Do("wait 0.3");
             Assert.True(Vector3.Distance(coin.transform.position, WidgetGold.GetPosition()) < before / 2);

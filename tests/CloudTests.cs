@@ -39,6 +39,7 @@ public class CloudTests
                 Match enemy = Regex.Match(game.Do("show Arena"), @"at (\S+) (\S+) HP");
                 game.Do(enemy.Success ? "click " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value : "wait 0.5");
             }
+            game.Do("wait 1");
             game.Do("press SkillBuyButton");
             Assert.Contains("SkillLevel: LVL 1", game.Do("show SkillPanel"));
             game.Do("pause");

@@ -24,7 +24,6 @@ public class HeroesTests
             Assert.Equal("DMG 2", Shown(game, "SkillDamage"));
             Assert.Equal("2", Shown(game, "ClickDamage"));
 
-            // Levels 2 to 10 cost 62; the upgrade at level 10 costs 50: one gold short of it.
             AddGold(game, 62 + 49 - GoldBank.TotalGold());
             for (int i = 0; i < 8; i++)
             {
@@ -47,7 +46,7 @@ public class HeroesTests
 
     // Job: a hero's row hires and levels it, and a hired hero damages enemies on its own at its DPS.
     [Fact]
-    public void HeroRowHiresALevelsAHeroThatDamagesEnemiesAtItsDPS()
+    public void HeroRowHiresAndLevelsAHeroThatDamagesEnemiesAtItsDPS()
     {
         using (var game = new TestGame())
         {
@@ -65,7 +64,6 @@ public class HeroesTests
             Assert.Equal("DPS 8", Shown(game, "Pulse Pistol/HeroDPS"));
             Assert.Equal(8, Heroes.GetDPS());
 
-            // Tough blocks, so no shot is wasted on a kill.
             game.Do("wait 3");
             Assert.NotEmpty(Arena.GetBoxEnemies());
             foreach (BoxEnemy enemy in Arena.GetBoxEnemies())
@@ -74,6 +72,7 @@ public class HeroesTests
             }
             double hp = Arena.RemainingArenaHP();
             game.Do("wait 3");
+            Assert.InRange(GameHost.FindActive("Pulse Pistol/HeroRateOfFire").GetComponent<UnityEngine.UI.Scrollbar>().size, 0.01f, 1f);
             Assert.InRange(hp - Arena.RemainingArenaHP(), 8 * 2.5, 8 * 3.5);
         }
     }
@@ -94,8 +93,10 @@ public class HeroesTests
             Assert.Equal(Upgrade.State.AvailableForPurchase, hero.GetUpgrade(0).GetState());
             Assert.Equal("UPGRADE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
             Assert.Equal("720", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.DoesNotContain("Quick Draw", game.Do("show Pulse Pistol/HeroUpgrades"));
             double dps = hero.GetDPS();
             game.Do(PulseBuy);
+            Assert.Contains("Quick Draw", game.Do("show Pulse Pistol/HeroUpgrades"));
             Assert.Equal(10, (int)hero.curLevel);
             Assert.True(hero.GetUpgrade(0).IsPurchased());
             Assert.Equal(0, GoldBank.TotalGold());
@@ -152,6 +153,8 @@ public class HeroesTests
             game.Do(PulseBuy);
             Assert.Equal("xP", Shown(game, "BuyMultipleLabel"));
             Assert.Equal("x90", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            double upgrades = Math.Floor(720 * Math.Pow(1.08, 15)) + Math.Floor(720 * Math.Pow(1.08, 40)) + Math.Floor(720 * Math.Pow(1.08, 65));
+            Assert.Equal(LevelCosts(10, 100) + upgrades, hero.LevelUpCost());
             game.Do("press BuyMultiple");
             Assert.Equal("Max", Shown(game, "BuyMultipleLabel"));
             string caption = Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption");
@@ -277,7 +280,7 @@ public class HeroesTests
     {
         for (int i = 0; i < 300 && GoldBank.TotalGold() < gold; i++)
         {
-            string enemy = Array.Find(game.Do("show").Split('\n'), line => line.StartsWith("enemy "));
+            string enemy = Array.Find(game.Do("show Arena").Split('\n'), line => line.StartsWith("enemy "));
             string[] words = enemy == null ? null : enemy.Split(' ');
             game.Do(enemy == null ? "wait 0.5" : "click " + words[3] + " " + words[4]);
         }

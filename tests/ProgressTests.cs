@@ -114,6 +114,8 @@ public class ProgressTests
             Assert.Equal(clicks, Stat("Total Clicks").value);
             Assert.Equal(1.1, Achievements.GetDPSMultiplier(), 6);
             Assert.Contains("AchievementsProgress: 13%", game.Do("show AchievementsPanel"));
+            Stat("Total Kills").value++;
+            game.Do("wait 1");
             Assert.DoesNotContain("Achieved", game.Do("show Alerts"));
         }
     }
@@ -157,6 +159,7 @@ public class ProgressTests
             Assert.Equal(0, GoldBank.TotalGold());
             Assert.Equal(0, ActiveAbilities.GetPurchasedAbilityTotal());
             Assert.Contains("TimeCubeCount: 5", game.Do("show TimeCubes"));
+            Assert.Contains("1.5x DPS", game.Do("show TimeCubes"));
         }
     }
 
