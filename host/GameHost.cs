@@ -129,6 +129,8 @@ public class GameHost
                 return Frames(string.Empty);
             case "quit":
                 Engine.SetPaused(true);
+                // One more frame, so a cloud save started by the pause arrives before the exit.
+                Engine.Frame();
                 HasQuit = true;
                 return string.Empty;
             case "":
