@@ -279,4 +279,26 @@ public class ProgressTests
             Assert.False(Artifact(global::Artifact.ArtifactType.NeverMissFlak).IsLocked());
         }
     }
+
+    // Rule under job 6: criticals hit harder before the Critical Strike Multiplier artifact, which adds 1x a level.
+    [Fact]
+    public void CriticalMultiplierArtifactAddsOnePerLevel()
+    {
+        using (var game = new TestGame())
+        {
+            BankTimeCubes(game, 31);
+            game.Do("press TimeCubes");
+            foreach (string tile in new[] { "DamageTargeted", "ClickDamageRed", "ClickDamageWhite", "CriticalStrikeChance" })
+            {
+                game.Do("press Artifact" + tile);
+            }
+            Func<double> shown = () => double.Parse(System.Text.RegularExpressions.Regex.Match(game.Do("show StatsList"), @"Critical Strike Multiplier: <color=#fff>([\d.]+)x").Groups[1].Value);
+            game.Do("wait 5");
+            double before = shown();
+            Assert.True(before > 1);
+            game.Do("press ArtifactCriticalStrikeMultiplier");
+            game.Do("wait 5");
+            Assert.Equal(before + 1, shown(), 6);
+        }
+    }
 }

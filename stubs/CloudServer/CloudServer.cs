@@ -94,8 +94,6 @@ public class CloudServer
                     return Reply(0, "error", "Unknown pair code");
                 }
                 return Reply(1, "user_id", UserId, "username", Username, "member_level", "", "cloud_id", CloudId, "qr", Query());
-            case "tg_authenticate/web":
-                return Reply(1, "user_id", UserId, "username", Username, "member_level", "", "cloud_id", CloudId, "qr", Query());
             case "tg_userinfo":
                 return Reply(1, "username", Username, "friends", new string[0], "avatar_url", "");
             case "tg_cloudsave/load":
