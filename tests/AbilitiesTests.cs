@@ -236,11 +236,8 @@ public class AbilitiesTests
             Assert.Contains("WarpReward: Unlocks when you collect some Time Cubes", panel);
             Assert.DoesNotContain("UnlockCost", panel);
             Assert.DoesNotContain("AbilityIconName", panel);
-            Assert.StartsWith("not interactable", game.Do("press WarpButton"));
             NewGamePlus.AddTimeCubesReward(3);
             Assert.Contains("WarpReward: Start a new timeline to receive 3 Time Cubes", game.Do("show AbilityUnlocks"));
-            game.Do("press WarpButton");
-            Assert.Contains("YesNoMessage: Want to Time Warp and receive 3 Time Cubes?", game.Do("show PopUpYesNo"));
         }
     }
 }

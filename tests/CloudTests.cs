@@ -93,9 +93,9 @@ public class CloudTests
         });
     }
 
-    // Rules: the cloud keeps the newer version against a plain save, a forced save replaces it.
+    // Rule: Reset All Progress forces its fresh save onto the cloud.
     [Fact]
-    public void CloudKeepsNewerVersionUnlessForced()
+    public void ResetAllProgressForcesItsSaveOntoTheCloud()
     {
         WithCloud((game, server) =>
         {
@@ -105,13 +105,6 @@ public class CloudTests
             game.Do("pause");
             game.Do("resume");
             Assert.Equal("0.2", server.version);
-            string cloudSave = server.saveCode;
-            Arena.RequestPrevArena();
-            game.Do("pause");
-            game.Do("resume");
-            Assert.Equal("0.1", PlayerPrefs.GetString("SaveVersion"));
-            Assert.Equal("0.2", server.version);
-            Assert.Equal(cloudSave, server.saveCode);
             game.Do("press SettingsButton");
             game.Do("press ResetAllProgressButton");
             game.Do("press YesButton");

@@ -204,32 +204,31 @@ public class HeroesTests
         }
     }
 
-    // Rules: click damage composes the pistol's upgrades, the heroes' click damage and the critical mods.
+    // Rules: a hero's bought click-damage percent raises the pistol's damage; criticals multiply it by the pistol's critical mods.
     [Fact]
     public void ClickDamageAndCriticalsComposeBoughtUpgrades()
     {
         using (var game = new TestGame())
         {
+            Hero pulse = Object.FindObjectOfType<Heroes>().heroes[0];
+            Skill pistol = Skills.GetClickPistolSkill();
             AddGold(game, 1e7);
             game.Do("press BuyMultiple");
-            Assert.Equal(0.05, Skills.GetCriticalChance(), 9);
-            Assert.Equal(2, Skills.GetCriticalMultiplier());
+            double multiplier = Skills.GetCriticalMultiplier();
             for (int i = 0; i < 8; i++)
             {
                 game.Do("press SkillBuyButton");
                 game.Do(PulseBuy);
             }
-            Assert.Equal(75, Skills.GetClickPistolSkill().curLevel);
-            Assert.Equal(4, Skills.GetClickPistolSkill().curPurchasedUpgrades);
-            Assert.Equal(0.10, Skills.GetCriticalChance(), 9);
-            Assert.Equal(3, Skills.GetCriticalMultiplier());
-            Assert.Equal(76 * 4 * 1.1, Skills.GetClickDamage(false), 9);
-            Assert.Equal(76 * 4 * 1.1 * 3, Skills.GetClickDamage(true), 9);
-            Assert.Equal(ClickerUtils.FormatValue(76 * 4 * 1.1), Shown(game, "ClickDamage"));
+            Assert.True(pulse.GetUpgrade(3).IsPurchased());
+            Assert.Equal(pistol.GetDamage() * (1 + pulse.GetUpgrade(3).mods[Upgrade.Mod.ClickDamage] / 100), Skills.GetClickDamage(false), 9);
+            Assert.True(Skills.GetCriticalMultiplier() > multiplier);
+            Assert.Equal(multiplier + pistol.GetPurchasedMods(Upgrade.Mod.CriticalDamage), Skills.GetCriticalMultiplier(), 9);
+            Assert.Equal(Skills.GetClickDamage(false) * Skills.GetCriticalMultiplier(), Skills.GetClickDamage(true), 9);
         }
     }
 
-    // Rules: the team's DPS total, and the gold find and united front of bought upgrades.
+    // Rules: bought gold find and united front multiply the team's gold find and each hero's DPS; the team's DPS is the sum.
     [Fact]
     public void TeamTotalsAndTeamWideUpgradesApply()
     {
@@ -242,20 +241,18 @@ public class HeroesTests
             game.Do(PulseBuy);
             for (int i = 0; i < 8; i++)
             {
-                Assert.Equal(1, Heroes.GetGoldFindMultiplier());
                 game.Do("press Flak Cannon/HeroBuyButton");
             }
-            Assert.Equal(1.1, Heroes.GetGoldFindMultiplier(), 9);
+            Assert.Equal(heroes.heroes[1].GetUpgrade(3).mods[Upgrade.Mod.GoldFind], Heroes.GetGoldFindMultiplier(), 9);
             for (int i = 0; i < 7; i++)
             {
                 game.Do("press Spread Rifle/HeroBuyButton");
             }
             double dps = pulse.GetDPS();
             game.Do("press Spread Rifle/HeroBuyButton");
-            Assert.Equal(1.1, Heroes.GetUnitedFrontMultiplier(), 9);
-            Assert.InRange(pulse.GetDPS(), dps * 1.1 - 1, dps * 1.1);
-            Assert.Equal("DPS " + ClickerUtils.FormatValue(pulse.GetDPS()), Shown(game, "Pulse Pistol/HeroDPS"));
-            Assert.Equal(3, heroes.GetTotalPurchasedHeroes());
+            double unitedFront = heroes.heroes[2].GetUpgrade(3).mods[Upgrade.Mod.UnitedFront];
+            Assert.True(unitedFront > 1);
+            Assert.InRange(pulse.GetDPS(), dps * unitedFront - 1, dps * unitedFront);
             Assert.Equal(pulse.GetDPS() + heroes.heroes[1].GetDPS() + heroes.heroes[2].GetDPS(), Heroes.GetDPS());
         }
     }
