@@ -129,8 +129,12 @@ public class GameHost
                 return Frames(string.Empty);
             case "quit":
                 Engine.SetPaused(true);
-                // One more frame, so a cloud save started by the pause arrives before the exit.
-                Engine.Frame();
+                // Frames until the requests the pause started are answered (bounded: a dead
+                // service cannot hang the exit), so the cloud save's answer is stored.
+                for (int i = 0; i < 30 && Engine.RequestsPending; i++)
+                {
+                    Engine.Frame();
+                }
                 HasQuit = true;
                 return string.Empty;
             case "":

@@ -42,8 +42,7 @@ public class CloudTests
             game.Do("wait 1");
             game.Do("press SkillBuyButton");
             Assert.Contains("SkillLevel: LVL 1", game.Do("show SkillPanel"));
-            game.Do("pause");
-            game.Do("resume");
+            game.Do("quit");
             Assert.Equal(PlayerPrefs.GetString("SaveFile"), server.saveCode);
             Assert.Equal(PlayerPrefs.GetInt("CloudTimestamp"), server.cloudTimestamp);
             using (var second = new TestGame())
@@ -57,19 +56,32 @@ public class CloudTests
         });
     }
 
-    // Job: stats reach the server within a minute of game time.
+    // Job: a save's stats reach the server within a minute of the next start.
     [Fact]
     public void StatsReachServerWithinAMinute()
     {
         WithCloud((game, server) =>
         {
             Pair(game);
-            game.Do("pause");
-            game.Do("resume");
-            game.Do("wait 60");
-            long maxArena;
-            Assert.True(server.stats.TryGetValue("max_arena", out maxArena));
-            Assert.Equal(Arena.GetMaxArenaIndex(), maxArena);
+            game.Do("quit");
+            game.Restart();
+            server.stats.Clear();
+            game.Do("wait 61");
+            // Max Arena is set again after start; the time warps come only from the save.
+            Assert.Equal(0, server.stats["total_time_warps"]);
+        });
+    }
+
+    // Job: a stat raised right before quit reaches the server.
+    [Fact]
+    public void StatRaisedBeforeQuitReachesServer()
+    {
+        WithCloud((game, server) =>
+        {
+            Pair(game);
+            UnityEngine.Object.FindObjectOfType<Stats>().GetStat("Total Time Warps").value = 3;
+            game.Do("quit");
+            Assert.Equal(3, server.stats["total_time_warps"]);
         });
     }
 

@@ -6,7 +6,8 @@ namespace BelbeRia
 {
 	/// <summary>
 	/// The game's web service for ProfileManager, over TG_Services. Only a paired device signs in;
-	/// stats and achievements queue in TG_Stats, which sends them every minute.
+	/// stats and achievements queue in TG_Stats, which sends them every minute and with each
+	/// cloud save.
 	/// </summary>
 	public class TG_WebService : BaseWebService
 	{
@@ -30,6 +31,8 @@ namespace BelbeRia
 			}
 
 			onProfileLoaded.Invoke();
+			// The stats queued at start were dropped before sign-in.
+			ProfileManager.SendVitalStats();
 
 			TG_UserInfoResponse info = new TG_UserInfoResponse();
 			yield return StartCoroutine(TG_Services.UserInfo.Execute(TG_Services.UserId, info));
@@ -68,6 +71,8 @@ namespace BelbeRia
 		public override void SaveToCloud (Version version, string saveStr, bool forceSave)
 		{
 			StartCoroutine(Save(version, saveStr, forceSave));
+			// Stats changed since the last batch would wait up to a minute, past a pause or quit.
+			TG_Services.Stats.ForceSendStats();
 		}
 
 		IEnumerator Save (Version version, string saveStr, bool forceSave)

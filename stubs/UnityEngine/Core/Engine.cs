@@ -32,6 +32,8 @@ namespace UnityEngine
         public static string LoadedSceneName { get; private set; }
         public static string Clipboard { get; set; } = "";
         public static List<string> LogLines { get; } = new List<string>();
+        // A web request counts until the first frame begun after its answer, when its waiter resumes.
+        public static bool RequestsPending => requests.Count > 0;
 
         public static void Reset(string playerPrefsPath)
         {
