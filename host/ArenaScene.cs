@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 
@@ -181,10 +182,13 @@ public static class ArenaScene
 
         GameObject ballRoot = Obj("RainbowBallRoot", null);
         ballRoot.transform.position = new Vector3(6, 7, 0);
-        ballRoot.AddComponent<Animator>();
+        var ballAnimator = ballRoot.AddComponent<Animator>();
         rainbowBall = ballRoot.AddComponent<RainbowBall>();
         GameObject ball = Obj("RainbowBall", ballRoot.transform);
         ball.AddComponent<BoxCollider>();
+        // The ball's controller: hidden and out of reach while Disabled, there while Active.
+        ballAnimator.states.Add(new Animator.State { trigger = "Disabled", target = ball, active = false });
+        ballAnimator.states.Add(new Animator.State { trigger = "Active", target = ball, active = true });
         rainbowBall.ballT = ball.transform;
         rainbowBall.ps = Obj("RainbowBallParticles", ballRoot.transform).AddComponent<ParticleSystem>();
         rainbowBall.goldPrefab = goldPrefab;
@@ -460,6 +464,7 @@ public static class ArenaScene
         GameObject row = UI("SkillRow", skillList.transform);
         row.AddComponent<AudioSource>();
         var skill = row.AddComponent<UISkill>();
+        Hover(row, skill);
         skill.textName = Label("SkillName", row.transform);
         skill.textDPS = Label("SkillDamage", row.transform);
         skill.textLevel = Label("SkillLevel", row.transform);
@@ -563,7 +568,8 @@ public static class ArenaScene
     private static GameObject Hint(string name, Transform parent, string text)
     {
         GameObject go = UI(name, parent, false);
-        go.AddComponent<Animator>();
+        // The hint's controller: Disappear takes it off the screen.
+        go.AddComponent<Animator>().states.Add(new Animator.State { trigger = "Disappear", target = go, active = false });
         Label(name + "Text", go.transform, text);
         return go;
     }
@@ -577,6 +583,7 @@ public static class ArenaScene
         GameObject go = UI(name, parent, active);
         go.AddComponent<Animator>();
         var icon = go.AddComponent<UIUpgradeIcon>();
+        Hover(go, icon);
         icon.imageSymbol = UI(name + "Symbol", go.transform).AddComponent<Image>();
         icon.textUpgradeName = Label(name + "Name", go.transform);
         icon.textLevelRequired = Label(name + "LevelRequired", go.transform);
@@ -584,6 +591,17 @@ public static class ArenaScene
         icon.textUpgradeCost = Label(name + "Cost", icon.hintGO.transform);
         icon.textUpgradeDescription = Label(name + "Description", icon.hintGO.transform);
         return icon;
+    }
+
+    /// <summary>
+    /// The inspector's EventTrigger: pointer enter and exit call the target's OnHoverStart and
+    /// OnHoverStop.
+    /// </summary>
+    private static void Hover(GameObject go, MonoBehaviour target)
+    {
+        var trigger = go.AddComponent<EventTrigger>();
+        trigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter, target = target, method = "OnHoverStart" });
+        trigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerExit, target = target, method = "OnHoverStop" });
     }
 
     private static UIUpgradeIconList UpgradeIconList(string name, Transform parent)

@@ -100,6 +100,10 @@ public class GameHost
                 Engine.Run(Number(args[0]));
                 return string.Empty;
             case "click":
+                // A real mouse arrives before it presses: one frame at the spot first, so what
+                // hovering there does (collecting coins) happens before the shot.
+                Engine.SetMousePosition(Number(args[0]), Number(args[1]));
+                Engine.Frame();
                 Engine.PressMouse(Number(args[0]), Number(args[1]));
                 return Frames(string.Empty);
             case "move":

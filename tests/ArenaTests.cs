@@ -33,11 +33,21 @@ public class ArenaTests
             game.Do("wait 2");
             game.Do("click 10 10");
             Assert.Single(Arena.GetBoxEnemies());
+            Assert.Contains("Click the blocks to destroy them", game.Do("show Tutorials"));
             game.Do("click " + FirstEnemy(game));
             Assert.Empty(Arena.GetBoxEnemies());
             Assert.Equal(2, Stat("Total Clicks"));
             Assert.Equal(1, Stat("Total Kills"));
             Assert.Contains("EnemiesLeftValue: 9", game.Do("show HUD"));
+            Assert.Equal("", game.Do("show Tutorials"));
+            game.Do("wait 0.6");
+            // Coins from each kill float over the blocks about it; every click still hits one.
+            for (int i = 0; i < 30; i++)
+            {
+                double hp = Arena.GetBoxEnemies().Sum(b => b.GetHP());
+                game.Do("click " + FirstEnemy(game));
+                Assert.True(Arena.GetBoxEnemies().Sum(b => b.GetHP()) < hp);
+            }
         }
     }
 
@@ -209,8 +219,18 @@ public class ArenaTests
         {
             game.Do("wait 2");
             Vector3 ball = Camera.main.WorldToScreenPoint(UnityEngine.Object.FindObjectOfType<RainbowBall>().ballT.position);
-            game.Do("click " + Math.Round(ball.x) + " " + Math.Round(ball.y));
+            // Before its first visit the ball is not there; during one, a click pays once.
+            string click = "click " + Math.Round(ball.x) + " " + Math.Round(ball.y);
+            game.Do(click);
+            Assert.Equal(0, Stat("Total Rainbow Ball Kills"));
+            for (int i = 0; i < 70 && GameHost.FindActive("RainbowBall") == null; i++)
+            {
+                game.Do("wait 10");
+            }
+            game.Do(click);
+            game.Do(click);
             Assert.Equal(1, Stat("Total Rainbow Ball Kills"));
+            Assert.Null(GameHost.FindActive("RainbowBall"));
             Assert.DoesNotContain("YesNoMessage", game.Do("show PopUps"));
             Assert.Contains("AlertText: 13 Gold", game.Do("show Alerts"));
             Assert.Equal(20, All<Gold>().Sum(g => g.goldValue));

@@ -8,6 +8,7 @@ public class HeroesTests
     private const string PulseBuy = "press Pulse Pistol/HeroBuyButton";
 
     // Job: the pistol's row buys a level when gold allows, and its upgrades become buyable at their levels.
+    // Hovering the row and an upgrade icon shows the next level's damage and the upgrade's cost.
     [Fact]
     public void PistolRowBuysLevelsAndUnlocksUpgradesAtTheirLevels()
     {
@@ -15,6 +16,15 @@ public class HeroesTests
         {
             Skill pistol = Skills.GetClickPistolSkill();
             Assert.Equal("not interactable: SkillBuyButton", game.Do("press SkillBuyButton"));
+            game.Do("enter SkillRow(Clone)");
+            game.Do("enter SkillUpgrades/UpgradeIcon(Clone)");
+            string hints = game.Do("show SkillRow(Clone)");
+            Assert.Contains("SkillHints/SkillHintNextDamage: \\n2", hints);
+            Assert.Contains("UpgradeIconHint/UpgradeIconCost: 50\n", hints);
+            Assert.Contains("UpgradeIconHint/UpgradeIconDescription: Damage x2", hints);
+            game.Do("exit SkillRow(Clone)");
+            game.Do("exit SkillUpgrades/UpgradeIcon(Clone)");
+            Assert.DoesNotContain("Hint", game.Do("show SkillRow(Clone)"));
             EarnGold(game, 5);
             double gold = GoldBank.TotalGold();
             double cost = double.Parse(Shown(game, "SkillBuyValue"));

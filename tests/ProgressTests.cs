@@ -220,22 +220,22 @@ public class ProgressTests
     {
         using (var game = new TestGame())
         {
-            Func<string, string> hint = name => GameHost.FindActive(name) == null ? "hidden" : GameHost.FindActive(name).GetComponent<Animator>().lastTrigger ?? "shown";
-            Assert.Equal("hidden", hint("TutorialUpgradeClickDamage"));
+            Func<string, bool> shown = text => game.Do("show Tutorials").Contains(text);
+            Assert.False(shown("Upgrade your Click Pistol"));
             GoldBank.AddGold(5);
             game.Do("wait 1");
-            Assert.Equal("shown", hint("TutorialUpgradeClickDamage"));
+            Assert.True(shown("Upgrade your Click Pistol"));
             game.Do("press SkillBuyButton");
-            Assert.Equal("Disappear", hint("TutorialUpgradeClickDamage"));
+            Assert.False(shown("Upgrade your Click Pistol"));
             GoldBank.AddGold(1e4);
             BuyPistolUpgrade(game);
-            Assert.Equal("shown", hint("TutorialUnlockActiveAbility"));
-            Assert.Equal("hidden", hint("TutorialUseActiveAbility"));
+            Assert.True(shown("Unlock an Active Ability"));
+            Assert.False(shown("Use your Active Ability"));
             game.Do("press UnlockButton");
-            Assert.Equal("Disappear", hint("TutorialUnlockActiveAbility"));
-            Assert.Equal("shown", hint("TutorialUseActiveAbility"));
+            Assert.False(shown("Unlock an Active Ability"));
+            Assert.True(shown("Use your Active Ability"));
             game.Do("press AbilityButton(Clone)");
-            Assert.Equal("Disappear", hint("TutorialUseActiveAbility"));
+            Assert.False(shown("Use your Active Ability"));
         }
     }
 
