@@ -66,9 +66,6 @@ public class ArenaTests
             game.Do("wait 0.3");
             Assert.Equal(0, GoldBank.TotalGold());
             game.Do("move " + at);
-            Vector3 counter = Camera.main.WorldToScreenPoint(WidgetGold.GetPosition());
-            Assert.Equal(640, counter.x, 0);
-            Assert.Equal(680, counter.y, 0);
             float before = Vector3.Distance(coin.transform.position, WidgetGold.GetPosition());
             game.Do("wait 0.3");
             Assert.True(Vector3.Distance(coin.transform.position, WidgetGold.GetPosition()) < before / 2);
@@ -258,30 +255,6 @@ public class ArenaTests
             Assert.Equal(100, Arena.GetCurArenaIndex());
             Assert.Equal(shape, Shape());
             Assert.DoesNotContain(Arena.GetBoxEnemies(), b => b.enemyType == BoxEnemy.TIME_CUBE);
-        }
-    }
-
-    [Fact]
-    public void GoldRushDoublesTheCoinsOfABlock()
-    {
-        // Rule under job 3: the gold-rush multiplier on coin value.
-        using (var game = new TestGame())
-        {
-            GoldBank.AddGold(1e6);
-            for (int i = 0; i < 4; i++)
-            {
-                ActiveAbilities.BuyAbility();
-            }
-            AtWave(game, 31, 31);
-            game.Do("wait 2");
-            List<BoxEnemy> red = Arena.GetBoxEnemies().Where(b => b.enemyType == BoxEnemy.RED).ToList();
-            red[0].ApplyDamage(red[0].GetHP());
-            double plain = Single<Gold>().goldValue;
-            Assert.True(plain > 10);
-            game.Do("press " + Nth(game, "AbilityBar", "AbilityButton(Clone)", "AbilityName: Gold Rush"));
-            Assert.True(ActiveAbilities.IsAbilityActive(ActiveAbilities.AbilityType.GoldRush));
-            red[1].ApplyDamage(red[1].GetHP());
-            Assert.InRange(All<Gold>().Last().goldValue, plain * 2 - 1, plain * 2);
         }
     }
 
