@@ -63,12 +63,13 @@ public class CloudTests
         WithCloud((game, server) =>
         {
             Pair(game);
+            UnityEngine.Object.FindObjectOfType<Stats>().GetStat("Total Time Warps").value = 3;
             game.Do("quit");
             game.Restart();
             server.stats.Clear();
             game.Do("wait 61");
             // Max Arena is set again after start; the time warps come only from the save.
-            Assert.Equal(0, server.stats["total_time_warps"]);
+            Assert.Equal(3, server.stats["total_time_warps"]);
         });
     }
 
