@@ -230,7 +230,7 @@ public static class ArenaScene
 
     private static void BuildSettings(Transform root, UIPopUpPairDevice popUpPairDevice)
     {
-        GameObject settingsGO = UI("PopUpSettings", root, false);
+        GameObject settingsGO = UI("PopUpSettings", root);
         popUpSettings = settingsGO.AddComponent<UIPopUpSettings>();
         Transform t = settingsGO.transform;
         Label("SettingsTitle", t, "Settings");

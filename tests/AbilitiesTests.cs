@@ -131,14 +131,13 @@ public class AbilitiesTests
         using (var game = new TestGame())
         {
             Unlock(game, 3, 5e4);
+            ArenaTests.AtWave(game, 4, 4);
             game.Do("wait 3");
-            game.Do("click 378 349");
-            game.Do("wait 1");
             game.Do("click 640 300");
             Assert.Equal(1, Tracers());
             game.Do("press " + Row1 + "#3");
             int alive = Alive();
-            game.Do("click 598 194");
+            game.Do("click 573 167");
             Assert.True(alive - Alive() >= 4);
             game.Do("press " + Row1 + "#2");
             game.Do("click 750 213");

@@ -136,17 +136,21 @@ public class ArenaTests
     [Fact]
     public void WaveIsAShapeWhoseBlocksAddUpToTheWaveHP()
     {
-        // Job: waves built from a shape (issue 6).
+        // Job: waves built from a shape (issue 6) of whole-unit blocks that pay for their HP (issue 13).
         using (var game = new TestGame())
         {
-            game.Do("wait 2");
+            game.Do("wait 2.1");
+            Assert.Contains("WaveHPText: 1 HP", game.Do("show HUD"));
             game.Do("click " + FirstEnemy(game));
             game.Do("wait 0.6");
-            List<BoxEnemy> blocks = Arena.GetBoxEnemies();
-            Assert.InRange(blocks.Count, 40, 60);
-            Assert.Equal(blocks.Count, blocks.Select(b => b.transform.position).Distinct().Count());
-            Assert.Equal(Arena.GetArenaHP(1), blocks.Sum(b => b.GetHP()), 9);
+            BoxEnemy block = Assert.Single(Arena.GetBoxEnemies());
+            Assert.Equal(BoxEnemy.WHITE, block.enemyType);
+            Assert.Equal(Arena.GetArenaHP(1), block.GetHP());
             Assert.Contains("WaveHPText: 10 HP", game.Do("show HUD"));
+            KillShape();
+            game.Do("wait 4");
+            // ceil(HP / 15) for the first block (1 HP) and the shape (10 HP).
+            Assert.Equal(2, GoldBank.TotalGold());
         }
     }
 
@@ -189,7 +193,6 @@ public class ArenaTests
             AtWave(game, 100, 100);
             game.Do("wait 2");
             Assert.Contains("WarpReward: Unlocks when you collect some Time Cubes", game.Do("show AbilityUnlocks"));
-            Assert.InRange(Arena.GetBoxEnemies().Count, 100, 120);
             BoxEnemy cube = Arena.GetBoxEnemies().Single(b => b.enemyType == BoxEnemy.TIME_CUBE);
             cube.ApplyDamage(cube.GetHP());
             game.Do("wait 0.1");
@@ -317,7 +320,7 @@ public class ArenaTests
         }
     }
 
-    private static void AtWave(TestGame game, int wave, int maxWave)
+    public static void AtWave(TestGame game, int wave, int maxWave)
     {
         UnityEngine.Object.FindObjectOfType<Arena>().FromJson(new JSONObject("{\"arenaIndex\":" + wave + ",\"maxArenaIndex\":" + maxWave + "}"));
         game.Do("pause");

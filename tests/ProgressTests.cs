@@ -69,7 +69,7 @@ public class ProgressTests
             game.Do("wait 2");
             Kill(game, 5);
             Assert.Equal(5, Stat("Total Kills").value);
-            Assert.True(Stat("Total Red Kills").value > 0 && Stat("Total Gold Kills").value > 0);
+            Assert.True(Stat("Total Red Kills").value > 0 && Stat("Total White Kills").value + Stat("Total Gold Kills").value > 0);
             Assert.Equal(5, Stat("Total Red Kills").value + Stat("Total White Kills").value + Stat("Total Gold Kills").value + Stat("Total Rainbow Kills").value);
         }
     }

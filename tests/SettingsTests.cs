@@ -121,7 +121,8 @@ public class SettingsTests
         }
     }
 
-    // Job: the display toggles and number notation take effect and persist across a restart.
+    // Job: the display toggles and number notation take effect and persist across a restart; a
+    // value rounding up to the next suffix takes that suffix.
     [Fact]
     public void DisplayTogglesTakeEffectAndPersistAcrossARestart()
     {
@@ -150,7 +151,9 @@ public class SettingsTests
             Assert.Contains("NumberNotationCaption: Scientific", shown);
             game.Do("press NumberNotationToggle");
             Assert.Contains("NumberNotationCaption: Short Numbers", game.Do("show PopUpSettings"));
-            Assert.Equal("1.23K", ClickerUtils.FormatValue(1234));
+            GoldBank.AddGold(999999999999 - GoldBank.TotalGold());
+            game.Do("wait 0.3");
+            Assert.Contains("GoldValue: 1.00T", game.Do("show WidgetGold"));
         }
     }
 
@@ -182,7 +185,8 @@ public class SettingsTests
         }
     }
 
-    // Job: volume, mute and fullscreen take effect; the sound settings hold after a restart.
+    // Job: volume, mute and fullscreen take effect; the sound settings hold after a restart, before
+    // the settings panel opens.
     [Fact]
     public void SoundAndScreenSettingsTakeEffect()
     {
@@ -207,28 +211,31 @@ public class SettingsTests
             Assert.Contains("FullscreenButtonCaption: Fullscreen", game.Do("show PopUpSettings"));
 
             game.Restart();
-            game.Do("press SettingsButton");
-            game.Do("wait 0.1");
+            Assert.Null(GameHost.FindActive("PopUpSettings"));
             Assert.Equal(-20, Mixer("SFXVolume"));
             Assert.Equal(-80, Mixer("MasterVolume"));
             Assert.False(Music().isPlaying);
         }
     }
 
-    // Job: pausing saves; a new start loads the save and pays idle gold for the time away.
+    // Job: pausing saves; a new start loads the save and pays idle gold for the time away, from
+    // the DPS shown after the load (4 x 1.2 for achievements x 2 for 10 time cubes, floored).
     [Fact]
     public void PauseSavesAndStartLoadsWithIdleGold()
     {
         using (var game = new TestGame())
         {
             BuyFirstHero(game);
+            Stats stats = UnityEngine.Object.FindObjectOfType<Stats>();
+            stats.GetStat("Total Kills").value = 100;
+            stats.GetStat("Total Time Cubes").value = 10;
             game.Do("pause");
             double gold = GoldBank.TotalGold();
             SetTimeAway(TimeSpan.FromHours(1));
 
             game.Restart();
-            Assert.Contains("Pulse Pistol/HeroLevel: LVL 1", game.Do("show HeroPanel"));
-            Assert.InRange(SaveLoad.GetIdleGoldEarned(), 480, 481);
+            Assert.Contains("Pulse Pistol/HeroDPS: DPS 9", game.Do("show HeroPanel"));
+            Assert.InRange(SaveLoad.GetIdleGoldEarned(), 1080, 1081);
             Assert.Equal(gold + SaveLoad.GetIdleGoldEarned(), GoldBank.TotalGold(), 6);
             Assert.Contains("GoldValue: " + ClickerUtils.FormatValue(GoldBank.TotalGold()), game.Do("show WidgetGold"));
         }
@@ -254,20 +261,25 @@ public class SettingsTests
         }
     }
 
-    // Guards the resume branch: resuming soon after a pause reloads the save made on pause.
+    // Guards the resume branch: resuming soon after a pause reloads the save made on pause; the
+    // gold counter follows the reload and the number notation at once.
     [Fact]
     public void ResumeReloadsTheSaveMadeOnPause()
     {
         using (var game = new TestGame())
         {
-            BuyFirstHero(game);
+            GoldBank.AddGold(12000);
             game.Do("pause");
-            game.Do("press HeroBuyButton");
-            Assert.Equal(8, Heroes.GetDPS());
+            game.Do("press SkillBuyButton");
+            game.Do("press SkillBuyButton");
+            Assert.Equal(2, Skills.GetClickPistolSkill().curLevel);
             game.Do("resume");
-            Assert.Equal(4, Heroes.GetDPS());
-            Assert.Contains("Pulse Pistol/HeroLevel: LVL 1", game.Do("show HeroPanel"));
-            Assert.InRange(GoldBank.TotalGold(), 955, 956);
+            Assert.Equal(0, Skills.GetClickPistolSkill().curLevel);
+            Assert.Equal(12000, GoldBank.TotalGold());
+            Assert.Contains("GoldValue: 12.00K", game.Do("show WidgetGold"));
+            game.Do("press SettingsButton");
+            game.Do("press NumberNotationToggle");
+            Assert.Contains("GoldValue: 1.20e+4", game.Do("show WidgetGold"));
         }
     }
 
@@ -299,7 +311,8 @@ public class SettingsTests
 
     private static void KillAnEnemy(TestGame game)
     {
-        Match enemy = Regex.Match(game.Do("show"), @"enemy \S+ at (\S+) (\S+) HP 0\.0");
+        Arena.GetBoxEnemies()[0].SetMaxHP(1, BoxEnemy.RED);
+        Match enemy = Regex.Match(game.Do("show"), @"enemy \S+ at (\S+) (\S+) HP 1\b");
         game.Do("click " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value);
     }
 

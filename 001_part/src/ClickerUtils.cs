@@ -11,18 +11,23 @@ public static class ClickerUtils
     private static readonly string[] SUFFIXES = { "", "K", "M", "B", "T", "Qa", "Qi", "Sx", "Sp", "Oc", "No", "Dc" };
 
     /// <summary>
-    /// Values under 1000 show as whole numbers, hiding any fraction. Larger ones keep two decimals
-    /// and a suffix (1234 gives "1.23K", 4560000 gives "4.56M"), or take the scientific form
-    /// ("1.23e+3") when the ScientificNotation setting is on or the suffixes run out.
+    /// Values that round to under 1000 show as whole numbers, hiding any fraction. Larger ones keep
+    /// two decimals and a suffix (1234 gives "1.23K", 4560000 gives "4.56M"; rounding carries into
+    /// the next suffix, so 999999 gives "1.00M"), or take the scientific form ("1.23e+3") when the
+    /// ScientificNotation setting is on or the suffixes run out.
     /// </summary>
     public static string FormatValue(double value)
     {
-        if (value < 1000)
+        if (value < 999.5)
         {
             return value.ToString("0");
         }
 
-        int group = (int)(Math.Log10(value) / 3);
+        int group = (int)(Math.Log10(Math.Max(value, 1000)) / 3);
+        if (Math.Round(value / Math.Pow(1000, group), 2) >= 1000)
+        {
+            group++;
+        }
         if (Settings.GetToggleValue(Settings.Setting_Toggle.ScientificNotation) || group >= SUFFIXES.Length)
         {
             return value.ToString("0.00e+0");

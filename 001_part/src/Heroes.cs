@@ -143,8 +143,13 @@ public class Heroes : MonoBehaviour
         return product;
     }
 
+    /// <summary>
+    /// The idle reward reads this while the save loads, before anything has told the heroes of the
+    /// loaded stats, so the heroes first recount their DPS as they do when achievements start.
+    /// </summary>
     public static double GetDPS()
     {
+        Achievements.onAchievementUnlocked.Invoke(null);
         double dps = 0;
         foreach (Hero hero in instance.heroes)
         {

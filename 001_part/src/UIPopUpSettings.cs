@@ -5,6 +5,14 @@ using UnityEngine;
 /// </summary>
 public class UIPopUpSettings : MonoBehaviour {
 
+	// The panel starts active, so that its children's Start runs (the volume sliders put the saved
+	// volumes on the mixer there); it hides on its first frame, after every Start.
+	void Update() {
+
+		Hide ();
+		enabled = false;
+	}
+
 	public void Show() {
 
 		gameObject.SetActive (true);

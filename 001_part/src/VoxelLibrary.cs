@@ -10,8 +10,7 @@ public static class VoxelLibrary
 {
     /// <summary>
     /// Blocks sit on a unit grid inside size, at whole coordinates from 0, resting on y = 0.
-    /// blocks holds four position sets: red, white, yellow, and spare positions with no HP (none
-    /// here, since every block of a shape carries HP).
+    /// blocks holds four position sets: red, white, yellow, and spare positions with no HP.
     /// </summary>
     public class VoxelModel
     {
@@ -27,10 +26,11 @@ public static class VoxelLibrary
 
     /// <summary>
     /// Grows a left-right mirrored shape of minSize to maxSize blocks from the bottom centre, drawn
-    /// from UnityEngine.Random so that a seeded wave builds the same shape again. Each mirrored
-    /// pair gets one colour and the first pair is yellow. Every block is used: enemiesRequired gets
-    /// the count of each colour, and minExtraHP is set so that the counts times minExtraHP * 10^i
-    /// add up to hp. Width and depth are even, so no block lands on Arena's centre line.
+    /// from UnityEngine.Random so that a seeded wave builds the same shape again. minExtraHP is the
+    /// smallest power of ten (at least 1) for which the blocks that hp needs fit the shape: hp in
+    /// those units, rounded, is split into yellow (100), white (10) and red (1) blocks. These
+    /// counts go to enemiesRequired and take the cells from the bottom centre out, yellow first;
+    /// the other cells are spare. Width and depth are even, so no block lands on Arena's centre line.
     /// </summary>
     public static VoxelModel GetVoxelModelForHP(double hp, int[] enemiesRequired, ref double minExtraHP, int minSize, int maxSize, int arenaIndex)
     {
@@ -49,24 +49,32 @@ public static class VoxelLibrary
             }
         }
 
-        var sets = new[] { new List<Vector3>(), new List<Vector3>(), new List<Vector3>() };
+        var all = new List<Vector3>();
         foreach (Vector3 cell in cells)
         {
-            float roll = Random.value;
-            int type = sets[2].Count == 0 || roll < 0.1f ? 2 : roll < 0.35f ? 1 : 0;
-            sets[type].Add(cell);
-            sets[type].Add(new Vector3(model.size.x - 1 - cell.x, cell.y, cell.z));
+            all.Add(cell);
+            all.Add(new Vector3(model.size.x - 1 - cell.x, cell.y, cell.z));
         }
 
-        double units = 0;
-        for (int i = 0; i < 3; i++)
+        int exponent = 0;
+        double units = Math.Round(hp);
+        while (Math.Floor(units / 100) + Math.Floor(units % 100 / 10) + units % 10 > all.Count)
         {
-            enemiesRequired[i] = sets[i].Count;
-            units += sets[i].Count * Math.Pow(10, i);
+            units = Math.Round(hp / Math.Pow(10, ++exponent));
         }
-        minExtraHP = hp / units;
+        minExtraHP = Math.Pow(10, exponent);
+        enemiesRequired[0] = (int)(units % 10);
+        enemiesRequired[1] = (int)(units % 100 / 10);
+        enemiesRequired[2] = (int)(units / 100);
 
-        model.blocks = new[] { sets[0].ToArray(), sets[1].ToArray(), sets[2].ToArray(), new Vector3[0] };
+        model.blocks = new Vector3[4][];
+        int used = 0;
+        for (int i = 2; i >= 0; i--)
+        {
+            model.blocks[i] = all.GetRange(used, enemiesRequired[i]).ToArray();
+            used += enemiesRequired[i];
+        }
+        model.blocks[3] = all.GetRange(used, all.Count - used).ToArray();
         return model;
     }
 }

@@ -22,6 +22,15 @@ public class WidgetGold : MonoBehaviour
         OnGoldChanged();
     }
 
+    /// <summary>
+    /// Also every frame, since a load and the number notation change the shown gold without
+    /// raising onGoldChanged.
+    /// </summary>
+    void Update()
+    {
+        OnGoldChanged();
+    }
+
     void OnGoldChanged()
     {
         textGold.text = ClickerUtils.FormatValue(GoldBank.TotalGold());
