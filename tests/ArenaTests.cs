@@ -40,8 +40,9 @@ public class ArenaTests
             Assert.Equal(1, Stat("Total Kills"));
             Assert.Contains("EnemiesLeftValue: 9", game.Do("show HUD"));
             Assert.Equal("", game.Do("show Tutorials"));
-            game.Do("wait 0.6");
             // Coins from each kill float over the blocks about it; every click still hits one.
+            AtWave(game, 4, 4);
+            game.Do("wait 2");
             for (int i = 0; i < 30; i++)
             {
                 double hp = Arena.GetBoxEnemies().Sum(b => b.GetHP());

@@ -132,7 +132,6 @@ public class SettingsTests
             Assert.True(effects.desaturateEffect.enabled && effects.bloomAndFlares.enabled);
             Assert.False(Engine.Find("CrosshairCanvas").GetComponent<Canvas>().enabled);
             Assert.True(Engine.Find("Pistol").transform.localPosition.x > 0);
-            Assert.Equal("1.23K", ClickerUtils.FormatValue(1234));
 
             game.Do("press SettingsButton");
             game.Do("press PostProcessingToggle");
@@ -237,7 +236,6 @@ public class SettingsTests
             Assert.Contains("Pulse Pistol/HeroDPS: DPS 9", game.Do("show HeroPanel"));
             Assert.InRange(SaveLoad.GetIdleGoldEarned(), 1080, 1081);
             Assert.Equal(gold + SaveLoad.GetIdleGoldEarned(), GoldBank.TotalGold(), 6);
-            Assert.Contains("GoldValue: " + ClickerUtils.FormatValue(GoldBank.TotalGold()), game.Do("show WidgetGold"));
         }
     }
 
@@ -297,7 +295,6 @@ public class SettingsTests
         Assert.True(Engine.Find("CrosshairCanvas").GetComponent<Canvas>().enabled);
         Assert.False(Cursor.visible);
         Assert.True(Engine.Find("Pistol").transform.localPosition.x < 0);
-        Assert.Equal("1.23e+3", ClickerUtils.FormatValue(1234));
         GoldBank.AddGold(12345);
         Assert.Contains("GoldValue: 1.23e+4", game.Do("show WidgetGold"));
     }

@@ -5,44 +5,38 @@ using UnityEngine.UI;
 /// The gold counter on the HUD. Its transform.position is its point on the screen, in pixels, as
 /// for a screen-space canvas.
 /// </summary>
-public class WidgetGold : MonoBehaviour
-{
-    public Text textGold;
+public class WidgetGold : MonoBehaviour {
+	public Text textGold;
 
-    private static WidgetGold instance;
+	private static WidgetGold instance;
 
-    void Awake()
-    {
-        instance = this;
-    }
+	void Awake() {
+		instance = this;
+	}
 
-    void Start()
-    {
-        GoldBank.onGoldChanged.AddListener(OnGoldChanged);
-        OnGoldChanged();
-    }
+	void Start() {
+		GoldBank.onGoldChanged.AddListener(OnGoldChanged);
+		OnGoldChanged();
+	}
 
-    /// <summary>
-    /// Also every frame, since a load and the number notation change the shown gold without
-    /// raising onGoldChanged.
-    /// </summary>
-    void Update()
-    {
-        OnGoldChanged();
-    }
+	/// <summary>
+	/// Also every frame, since a load and the number notation change the shown gold without
+	/// raising onGoldChanged.
+	/// </summary>
+	void Update() {
+		OnGoldChanged();
+	}
 
-    void OnGoldChanged()
-    {
-        textGold.text = ClickerUtils.FormatValue(GoldBank.TotalGold());
-    }
+	void OnGoldChanged() {
+		textGold.text = ClickerUtils.FormatValue(GoldBank.TotalGold());
+	}
 
-    /// <summary>
-    /// The world point, 3 units in front of the camera, that shows under the counter: coins fly
-    /// there.
-    /// </summary>
-    public static Vector3 GetPosition()
-    {
-        Ray ray = Camera.main.ScreenPointToRay(instance.transform.position);
-        return ray.origin + ray.direction * 3;
-    }
+	/// <summary>
+	/// The world point, 3 units in front of the camera, that shows under the counter: coins fly
+	/// there.
+	/// </summary>
+	public static Vector3 GetPosition() {
+		Ray ray = Camera.main.ScreenPointToRay(instance.transform.position);
+		return ray.origin + ray.direction * 3;
+	}
 }
