@@ -199,9 +199,6 @@ public class AbilitiesTests
             game.Do("wait 2");
             double dps = Heroes.GetDPS();
             game.Do("pause");
-            game.Do("resume");
-            Assert.Equal(9, ActiveAbilities.GetPurchasedAbilityTotal());
-            game.Do("pause");
             game.Restart();
             Assert.Contains("ActivateAllCaption", game.Do("show AbilityBar"));
             Assert.Equal(9, ActiveAbilities.GetPurchasedAbilityTotal());

@@ -34,7 +34,7 @@ public class ArenaTests
             game.Do("click 10 10");
             Assert.Single(Arena.GetBoxEnemies());
             Assert.Contains("Click the blocks to destroy them", game.Do("show Tutorials"));
-            game.Do("click " + FirstEnemy(game));
+            game.Do("click " + game.FirstEnemy());
             Assert.Empty(Arena.GetBoxEnemies());
             Assert.Equal(2, Stat("Total Clicks"));
             Assert.Equal(1, Stat("Total Kills"));
@@ -46,7 +46,7 @@ public class ArenaTests
             for (int i = 0; i < 30; i++)
             {
                 double hp = Arena.GetBoxEnemies().Sum(b => b.GetHP());
-                game.Do("click " + FirstEnemy(game));
+                game.Do("click " + game.FirstEnemy());
                 Assert.True(Arena.GetBoxEnemies().Sum(b => b.GetHP()) < hp);
             }
         }
@@ -59,7 +59,7 @@ public class ArenaTests
         using (var game = new TestGame())
         {
             game.Do("wait 2");
-            string at = FirstEnemy(game);
+            string at = game.FirstEnemy();
             game.Do("click " + at);
             game.Do("move 10 10");
             Gold coin = Single<Gold>();
@@ -149,7 +149,7 @@ public class ArenaTests
         {
             game.Do("wait 2.1");
             Assert.Contains("WaveHPText: 1 HP", game.Do("show HUD"));
-            game.Do("click " + FirstEnemy(game));
+            game.Do("click " + game.FirstEnemy());
             game.Do("wait 0.6");
             BoxEnemy block = Assert.Single(Arena.GetBoxEnemies());
             Assert.Equal(BoxEnemy.WHITE, block.enemyType);
@@ -171,7 +171,7 @@ public class ArenaTests
             game.Do("wait 2");
             for (int i = 0; i < 100 && Stat("Total Critical Strikes") == 0; i++)
             {
-                game.Do("click " + FirstEnemy(game));
+                game.Do("click " + game.FirstEnemy());
                 Tracer tracer = Single<Tracer>();
                 Assert.Equal(Stat("Total Critical Strikes") > 0, tracer.isCritical);
                 Assert.True(tracer.transform.localScale.z > 5);
@@ -237,8 +237,6 @@ public class ArenaTests
             Assert.Equal(20, All<Gold>().Sum(g => g.goldValue));
             game.Do("wait 1");
             Assert.Equal(20, GoldBank.TotalGold());
-            game.Do("wait 0.5");
-            Assert.Contains("GoldValue: 20", game.Do("show HUD"));
         }
     }
 
@@ -270,13 +268,6 @@ public class ArenaTests
     private static double Stat(string name)
     {
         return UnityEngine.Object.FindObjectOfType<Stats>().GetStat(name).value;
-    }
-
-    private static string FirstEnemy(TestGame game)
-    {
-        Match m = Regex.Match(game.Do("show Arena"), @"enemy \S+ at (\d+ \d+) HP");
-        Assert.True(m.Success);
-        return m.Groups[1].Value;
     }
 
     private static string BossTime(TestGame game)

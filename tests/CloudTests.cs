@@ -34,12 +34,7 @@ public class CloudTests
         {
             Pair(game);
             game.Do("press CloseSettingsButton");
-            for (int i = 0; i < 200 && GoldBank.TotalGold() < 5; i++)
-            {
-                Match enemy = Regex.Match(game.Do("show Arena"), @"at (\S+) (\S+) HP");
-                game.Do(enemy.Success ? "click " + enemy.Groups[1].Value + " " + enemy.Groups[2].Value : "wait 0.5");
-            }
-            game.Do("wait 1");
+            game.EarnGold(5);
             game.Do("press SkillBuyButton");
             Assert.Contains("SkillLevel: LVL 1", game.Do("show SkillPanel"));
             game.Do("quit");

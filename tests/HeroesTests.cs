@@ -25,7 +25,7 @@ public class HeroesTests
             game.Do("exit SkillRow(Clone)");
             game.Do("exit SkillUpgrades/UpgradeIcon(Clone)");
             Assert.DoesNotContain("Hint", game.Do("show SkillRow(Clone)"));
-            EarnGold(game, 5);
+            game.EarnGold(5);
             double gold = GoldBank.TotalGold();
             double cost = double.Parse(Shown(game, "SkillBuyValue"));
             game.Do("press SkillBuyButton");
@@ -281,17 +281,6 @@ public class HeroesTests
     {
         GoldBank.AddGold(gold);
         game.Do("wait 0.3");
-    }
-
-    private static void EarnGold(TestGame game, double gold)
-    {
-        for (int i = 0; i < 300 && GoldBank.TotalGold() < gold; i++)
-        {
-            string enemy = Array.Find(game.Do("show Arena").Split('\n'), line => line.StartsWith("enemy "));
-            string[] words = enemy == null ? null : enemy.Split(' ');
-            game.Do(enemy == null ? "wait 0.5" : "click " + words[3] + " " + words[4]);
-        }
-        game.Do("wait 4");
     }
 
     private static string Shown(TestGame game, string name)

@@ -25,9 +25,7 @@ public class ProgressTests
         double target = Stat("Total Kills").value + kills;
         for (int i = 0; i < 300 && Stat("Total Kills").value < target; i++)
         {
-            string enemy = Array.Find(game.Do("show").Split('\n'), line => line.StartsWith("enemy "));
-            string[] words = enemy == null ? null : enemy.Split(' ');
-            game.Do(enemy == null ? "wait 1" : "click " + words[3] + " " + words[4]);
+            game.ClickAnEnemy();
         }
     }
 

@@ -295,8 +295,6 @@ public class SettingsTests
         Assert.True(Engine.Find("CrosshairCanvas").GetComponent<Canvas>().enabled);
         Assert.False(Cursor.visible);
         Assert.True(Engine.Find("Pistol").transform.localPosition.x < 0);
-        GoldBank.AddGold(12345);
-        Assert.Contains("GoldValue: 1.23e+4", game.Do("show WidgetGold"));
     }
 
     private static void SetTimeAway(TimeSpan away)

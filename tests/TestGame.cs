@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The engine stand-in and the game keep static state, so the tests run one at a time.
@@ -31,6 +32,36 @@ public class TestGame : IDisposable
     public string Do(string line)
     {
         return host.Execute(line);
+    }
+
+    /// <summary>
+    /// "X Y", the screen position of the first live enemy that show lists, or null.
+    /// </summary>
+    public string FirstEnemy()
+    {
+        Match m = Regex.Match(Do("show Arena"), @"enemy \S+ at (\S+ \S+) HP");
+        return m.Success ? m.Groups[1].Value : null;
+    }
+
+    /// <summary>
+    /// Clicks the first live enemy, or waits while there is none.
+    /// </summary>
+    public void ClickAnEnemy()
+    {
+        string at = FirstEnemy();
+        Do(at == null ? "wait 0.5" : "click " + at);
+    }
+
+    /// <summary>
+    /// Clicks enemies until the bank holds the gold, then lets the coins land.
+    /// </summary>
+    public void EarnGold(double gold)
+    {
+        for (int i = 0; i < 300 && GoldBank.TotalGold() < gold; i++)
+        {
+            ClickAnEnemy();
+        }
+        Do("wait 4");
     }
 
     public void Dispose()
