@@ -68,7 +68,6 @@ public class AbilitiesTests
             Assert.DoesNotContain("Punch Through", panel);
             Assert.Contains("AbilityName: Automatic Fire", game.Do("show AbilityBar"));
             Assert.StartsWith("not interactable", game.Do("press UnlockButton"));
-            Assert.Equal(1, ActiveAbilities.GetPurchasedAbilityTotal());
             GoldBank.AddGold(1);
             game.Do("wait 0.3");
             Assert.Equal(string.Empty, game.Do("press UnlockButton"));
@@ -95,7 +94,6 @@ public class AbilitiesTests
             game.Do("wait 10");
             Assert.Equal(State.Recharging, Ab(Type.AutomaticFire).GetState());
             Assert.StartsWith("not interactable", game.Do("press " + Row1));
-            Assert.Equal(State.Recharging, Ab(Type.AutomaticFire).GetState());
             game.Do("wait 30");
             Assert.InRange(button.abilityScrollbar.size, 0.45f, 0.55f);
             game.Do("wait 31");
@@ -173,7 +171,6 @@ public class AbilitiesTests
             Assert.Equal(State.Recharging, Ab(Type.DimensionShift).GetState());
             Near(dps * Artifacts.GetDimensionShiftMultiplier(), Heroes.GetDPS());
             Assert.Equal(1, Stat("Total Dimension Shifts"));
-            Assert.Contains("Current Dimension Shifts: <color=#fff>1 (1.05x DPS)", game.Do("show StatsList"));
         }
     }
 

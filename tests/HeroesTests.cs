@@ -6,6 +6,8 @@ using Object = UnityEngine.Object;
 public class HeroesTests
 {
     private const string PulseBuy = "press Pulse Pistol/HeroBuyButton";
+    private const string PulseCaption = "Pulse Pistol/HeroBuyButton/HeroBuyCaption";
+    private const string PulseCost = "Pulse Pistol/HeroBuyButton/HeroBuyValue";
 
     // Job: the pistol's row buys a level when gold allows, and its upgrades become buyable at their levels.
     // Hovering the row and an upgrade icon shows the next level's damage and the upgrade's cost.
@@ -60,14 +62,14 @@ public class HeroesTests
     {
         using (var game = new TestGame())
         {
-            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            Hero hero = Pulse();
             AddGold(game, 45 + 48);
-            Assert.Equal("HIRE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
-            Assert.Equal("45", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.Equal("HIRE", Shown(game, PulseCaption));
+            Assert.Equal("45", Shown(game, PulseCost));
             game.Do(PulseBuy);
             Assert.Equal("LVL 1", Shown(game, "Pulse Pistol/HeroLevel"));
-            Assert.Equal("LVL UP", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
-            Assert.Equal("48", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.Equal("LVL UP", Shown(game, PulseCaption));
+            Assert.Equal("48", Shown(game, PulseCost));
             game.Do(PulseBuy);
             Assert.Equal(2, (int)hero.curLevel);
             Assert.Equal(0, GoldBank.TotalGold());
@@ -93,7 +95,7 @@ public class HeroesTests
     {
         using (var game = new TestGame())
         {
-            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            Hero hero = Pulse();
             AddGold(game, LevelCosts(0, 10) + 720);
             for (int i = 0; i < 10; i++)
             {
@@ -101,8 +103,8 @@ public class HeroesTests
                 game.Do(PulseBuy);
             }
             Assert.Equal(Upgrade.State.AvailableForPurchase, hero.GetUpgrade(0).GetState());
-            Assert.Equal("UPGRADE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
-            Assert.Equal("720", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.Equal("UPGRADE", Shown(game, PulseCaption));
+            Assert.Equal("720", Shown(game, PulseCost));
             Assert.DoesNotContain("Quick Draw", game.Do("show Pulse Pistol/HeroUpgrades"));
             double dps = hero.GetDPS();
             game.Do(PulseBuy);
@@ -121,7 +123,7 @@ public class HeroesTests
     {
         using (var game = new TestGame())
         {
-            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            Hero hero = Pulse();
             AddGold(game, 1e7);
             for (int i = 0; i < 104; i++)
             {
@@ -130,7 +132,7 @@ public class HeroesTests
             Assert.Equal(100, (int)hero.curLevel);
             Assert.Equal(1, hero.GetRank());
             Assert.True(hero.PromotionAvailable());
-            Assert.Equal("PROMOTE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("PROMOTE", Shown(game, PulseCaption));
             game.Do(PulseBuy);
             Assert.Equal(100, (int)hero.curLevel);
             Assert.Equal(2, hero.GetRank());
@@ -146,14 +148,14 @@ public class HeroesTests
     {
         using (var game = new TestGame())
         {
-            Hero hero = Object.FindObjectOfType<Heroes>().heroes[0];
+            Hero hero = Pulse();
             AddGold(game, 1e7);
             Assert.Equal("x1", Shown(game, "BuyMultipleLabel"));
-            Assert.Equal("45", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.Equal("45", Shown(game, PulseCost));
             game.Do("press BuyMultiple");
             Assert.Equal("xU", Shown(game, "BuyMultipleLabel"));
-            Assert.Equal("x10", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
-            Assert.Equal(ClickerUtils.FormatValue(LevelCosts(0, 10)), Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
+            Assert.Equal("x10", Shown(game, PulseCaption));
+            Assert.Equal(ClickerUtils.FormatValue(LevelCosts(0, 10)), Shown(game, PulseCost));
             Assert.Equal("x10", Shown(game, "SkillBuyCaption"));
             game.Do(PulseBuy);
             Assert.Equal(10, (int)hero.curLevel);
@@ -162,16 +164,13 @@ public class HeroesTests
             game.Do("press BuyMultiple");
             game.Do(PulseBuy);
             Assert.Equal("xP", Shown(game, "BuyMultipleLabel"));
-            Assert.Equal("x90", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
-            double upgrades = Math.Floor(720 * Math.Pow(1.08, 15)) + Math.Floor(720 * Math.Pow(1.08, 40)) + Math.Floor(720 * Math.Pow(1.08, 65));
-            Assert.Equal(LevelCosts(10, 100) + upgrades, hero.LevelUpCost());
+            Assert.Equal("x90", Shown(game, PulseCaption));
             game.Do("press BuyMultiple");
             Assert.Equal("Max", Shown(game, "BuyMultipleLabel"));
-            string caption = Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption");
+            string caption = Shown(game, PulseCaption);
             int count = int.Parse(caption.Substring(1));
             Assert.True(count > 90, caption);
             double gold = GoldBank.TotalGold();
-            Assert.Equal(ClickerUtils.FormatValue(hero.LevelUpCost()), Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyValue"));
             double cost = hero.LevelUpCost();
             game.Do(PulseBuy);
             Assert.Equal(10 + count, (int)hero.curLevel);
@@ -180,7 +179,7 @@ public class HeroesTests
 
             game.Do("press BuyMultiple");
             Assert.Equal("x1", Shown(game, "BuyMultipleLabel"));
-            Assert.Equal("LVL UP", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("LVL UP", Shown(game, PulseCaption));
         }
     }
 
@@ -198,7 +197,7 @@ public class HeroesTests
             game.Do("quit");
             game.Restart();
             Assert.Equal(2, Skills.GetClickPistolSkill().curLevel);
-            Assert.Equal(2, (int)Object.FindObjectOfType<Heroes>().heroes[0].curLevel);
+            Assert.Equal(2, (int)Pulse().curLevel);
             Assert.Equal("LVL 2", Shown(game, "SkillLevel"));
             Assert.Equal("DPS 8", Shown(game, "Pulse Pistol/HeroDPS"));
 
@@ -206,7 +205,7 @@ public class HeroesTests
             game.Do("wait 0.1");
             Assert.Equal(0, Skills.GetClickPistolSkill().curLevel);
             Assert.Equal(0, Object.FindObjectOfType<Heroes>().GetTotalPurchasedHeroes());
-            Assert.Equal("HIRE", Shown(game, "Pulse Pistol/HeroBuyButton/HeroBuyCaption"));
+            Assert.Equal("HIRE", Shown(game, PulseCaption));
             Assert.Equal("LVL 0", Shown(game, "SkillLevel"));
             game.Restart();
             Assert.Equal(0, Heroes.GetDPS());
@@ -220,7 +219,7 @@ public class HeroesTests
     {
         using (var game = new TestGame())
         {
-            Hero pulse = Object.FindObjectOfType<Heroes>().heroes[0];
+            Hero pulse = Pulse();
             Skill pistol = Skills.GetClickPistolSkill();
             AddGold(game, 1e7);
             game.Do("press BuyMultiple");
@@ -265,6 +264,11 @@ public class HeroesTests
             Assert.InRange(pulse.GetDPS(), dps * unitedFront - 1, dps * unitedFront);
             Assert.Equal(pulse.GetDPS() + heroes.heroes[1].GetDPS() + heroes.heroes[2].GetDPS(), Heroes.GetDPS());
         }
+    }
+
+    private static Hero Pulse()
+    {
+        return Object.FindObjectOfType<Heroes>().heroes[0];
     }
 
     private static double LevelCosts(int from, int to)

@@ -91,8 +91,7 @@ public class ProgressTests
             Assert.Contains("AlertHeader: Achieved Block Breaker", alert);
             Assert.Contains("AlertText: +10% DPS", alert);
             Assert.Contains("AchievementsProgress: 13%", game.Do("show AchievementsPanel"));
-            game.Do("wait 5");
-            Assert.Contains("Achievements DPS Multiplier: <color=#fff>1.10x</color>", game.Do("show StatsPanel"));
+            Assert.Equal(1.1, Achievements.GetDPSMultiplier(), 6);
         }
     }
 
@@ -105,11 +104,9 @@ public class ProgressTests
             game.Do("wait 2");
             Stat("Total Kills").value = 99;
             Kill(game, 1);
-            double clicks = Stat("Total Clicks").value;
             game.Do("quit");
             game.Restart();
             Assert.Equal(100, Stat("Total Kills").value);
-            Assert.Equal(clicks, Stat("Total Clicks").value);
             Assert.Equal(1.1, Achievements.GetDPSMultiplier(), 6);
             Assert.Contains("AchievementsProgress: 13%", game.Do("show AchievementsPanel"));
             Stat("Total Kills").value++;

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using BelbeRia;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class SettingsTests
 {
@@ -44,19 +45,19 @@ public class SettingsTests
         }
         using (var game = new TestGame())
         {
-            Heroes heroes = UnityEngine.Object.FindObjectOfType<Heroes>();
+            Heroes heroes = Object.FindObjectOfType<Heroes>();
             game.Do("press SettingsButton");
             game.Do("clipboard not a save code");
             game.Do("press ImportButton");
             game.Do("press YesButton");
-            Assert.Same(heroes, UnityEngine.Object.FindObjectOfType<Heroes>());
+            Assert.Same(heroes, Object.FindObjectOfType<Heroes>());
             Assert.Equal(string.Empty, ProfileManager.LoadGame());
 
             Engine.Clipboard = " " + code + "\n";
             game.Do("press ImportButton");
             game.Do("press YesButton");
             game.Do("wait 0.2");
-            Assert.NotSame(heroes, UnityEngine.Object.FindObjectOfType<Heroes>());
+            Assert.NotSame(heroes, Object.FindObjectOfType<Heroes>());
             Assert.Contains("Pulse Pistol/HeroLevel: LVL 1", game.Do("show HeroPanel"));
             Assert.True(GoldBank.TotalGold() >= 955);
         }
@@ -163,7 +164,7 @@ public class SettingsTests
         using (var game = new TestGame())
         {
             game.Do("wait 2");
-            ParticleSystem explosions = UnityEngine.Object.FindObjectOfType<VirtualPS>().smallExplosion;
+            ParticleSystem explosions = Object.FindObjectOfType<VirtualPS>().smallExplosion;
             Transform shake = Engine.Find("HudShake").transform;
             KillAnEnemy(game);
             Assert.Equal(24, explosions.emittedCount);
@@ -225,7 +226,7 @@ public class SettingsTests
         using (var game = new TestGame())
         {
             BuyFirstHero(game);
-            Stats stats = UnityEngine.Object.FindObjectOfType<Stats>();
+            Stats stats = Object.FindObjectOfType<Stats>();
             stats.GetStat("Total Kills").value = 100;
             stats.GetStat("Total Time Cubes").value = 10;
             game.Do("pause");
