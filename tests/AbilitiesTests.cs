@@ -129,7 +129,7 @@ public class AbilitiesTests
         using (var game = new TestGame())
         {
             Unlock(game, 3, 5e4);
-            ArenaTests.AtWave(game, 4, 4);
+            game.AtWave(4);
             game.Do("wait 3");
             game.Do("click 640 300");
             Assert.Equal(1, Tracers());

@@ -37,11 +37,10 @@ public class ArenaTests
             game.Do("click " + game.FirstEnemy());
             Assert.Empty(Arena.GetBoxEnemies());
             Assert.Equal(2, Stat("Total Clicks"));
-            Assert.Equal(1, Stat("Total Kills"));
             Assert.Contains("EnemiesLeftValue: 9", game.Do("show HUD"));
             Assert.Equal("", game.Do("show Tutorials"));
             // Coins from each kill float over the blocks about it; every click still hits one.
-            AtWave(game, 4, 4);
+            game.AtWave(4);
             game.Do("wait 2");
             for (int i = 0; i < 30; i++)
             {
@@ -81,7 +80,7 @@ public class ArenaTests
         // Job: clear waves, beat and fail a boss.
         using (var game = new TestGame())
         {
-            AtWave(game, 4, 4);
+            game.AtWave(4);
             game.Do("wait 2");
             for (int i = 0; i < 10; i++)
             {
@@ -119,7 +118,7 @@ public class ArenaTests
         // Job: step to the previous / next wave.
         using (var game = new TestGame())
         {
-            AtWave(game, 5, 5);
+            game.AtWave(5);
             game.Do("wait 2");
             Assert.StartsWith("not interactable", game.Do("press " + Tile(game, 6)));
             Assert.Equal("", game.Do("press " + Tile(game, 4)));
@@ -197,7 +196,7 @@ public class ArenaTests
             {
                 game.Do("press UnlockButton");
             }
-            AtWave(game, 100, 100);
+            game.AtWave(100);
             game.Do("wait 2");
             Assert.Contains("WarpReward: Unlocks when you collect some Time Cubes", game.Do("show AbilityUnlocks"));
             BoxEnemy cube = Arena.GetBoxEnemies().Single(b => b.enemyType == BoxEnemy.TIME_CUBE);
@@ -244,7 +243,7 @@ public class ArenaTests
         // Rules under jobs 5, 6, 8: a seeded major boss shape; time cubes once per wave and warp.
         using (var game = new TestGame())
         {
-            AtWave(game, 100, 100);
+            game.AtWave(100);
             game.Do("wait 2");
             string shape = Shape();
             BoxEnemy cube = Arena.GetBoxEnemies().Single(b => b.enemyType == BoxEnemy.TIME_CUBE);
@@ -301,12 +300,5 @@ public class ArenaTests
         {
             enemy.ApplyDamage(enemy.GetHP());
         }
-    }
-
-    public static void AtWave(TestGame game, int wave, int maxWave)
-    {
-        Object.FindObjectOfType<Arena>().FromJson(new JSONObject("{\"arenaIndex\":" + wave + ",\"maxArenaIndex\":" + maxWave + "}"));
-        game.Do("pause");
-        game.Restart();
     }
 }

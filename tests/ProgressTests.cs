@@ -53,11 +53,6 @@ public class ProgressTests
         game.Do("wait 1");
     }
 
-    private static void SetWave(int wave)
-    {
-        Object.FindObjectOfType<Arena>().FromJson(new JSONObject("{\"arenaIndex\":" + wave + ",\"maxArenaIndex\":" + wave + "}"));
-    }
-
     // Job 1: killing enemies raises Total Kills and the colour kill stats.
     [Fact]
     public void KillingEnemiesRaisesKillStats()
@@ -137,7 +132,7 @@ public class ProgressTests
         {
             OwnAllAbilities(game);
             Assert.Contains("not interactable", game.Do("press WarpButton"));
-            SetWave(12);
+            TestGame.SetWave(12);
             global::NewGamePlus.AddTimeCubesReward(5);
             game.Do("press WarpButton");
             Assert.Contains("receive 5 Time Cubes", game.Do("show YesNoPanel"));
@@ -194,7 +189,7 @@ public class ProgressTests
             game.Do("press TimeCubes");
             game.Do("press ArtifactTeamDPS");
             GoldBank.AddGold(100);
-            SetWave(12);
+            TestGame.SetWave(12);
             game.Do("press RespecButton");
             game.Do("press NoButton");
             Assert.Equal(2UL, NewGamePlus().GetTotalTimeCubes());

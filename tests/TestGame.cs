@@ -35,6 +35,24 @@ public class TestGame : IDisposable
     }
 
     /// <summary>
+    /// Puts the game at the given wave, as a save would.
+    /// </summary>
+    public static void SetWave(int wave)
+    {
+        UnityEngine.Object.FindObjectOfType<Arena>().FromJson(new JSONObject("{\"arenaIndex\":" + wave + ",\"maxArenaIndex\":" + wave + "}"));
+    }
+
+    /// <summary>
+    /// A new start on a save at the given wave.
+    /// </summary>
+    public void AtWave(int wave)
+    {
+        SetWave(wave);
+        Do("pause");
+        Restart();
+    }
+
+    /// <summary>
     /// "X Y", the screen position of the first live enemy that show lists, or null.
     /// </summary>
     public string FirstEnemy()
