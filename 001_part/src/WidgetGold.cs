@@ -14,20 +14,11 @@ public class WidgetGold : MonoBehaviour {
 		instance = this;
 	}
 
-	void Start() {
-		GoldBank.onGoldChanged.AddListener(OnGoldChanged);
-		OnGoldChanged();
-	}
-
 	/// <summary>
-	/// Also every frame, since a load and the number notation change the shown gold without
-	/// raising onGoldChanged.
+	/// Every frame, as a HUD counter does: a load and the number notation change the shown gold
+	/// without raising GoldBank.onGoldChanged.
 	/// </summary>
 	void Update() {
-		OnGoldChanged();
-	}
-
-	void OnGoldChanged() {
 		textGold.text = ClickerUtils.FormatValue(GoldBank.TotalGold());
 	}
 
