@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Does the engine's part: builds the persistent root, registers the scenes, loads "Arena", and
+/// Does the engine's part: builds the persistent root, registers the scenes, loads the first one, and
 /// runs one command at a time, answering with what the screen would show. Time advances only by
 /// the frames each command runs, so runs are repeatable.
 /// </summary>
@@ -30,9 +30,14 @@ public class GameHost
         // Unity seeds its generator at start; a fixed seed keeps runs repeatable.
         UnityEngine.Random.seed = 1;
         Engine.Build(BuildPersistentRoot);
-        Engine.RegisterScene("Arena", ArenaScene.Build);
         Engine.RegisterScene("LoadLatestCloudSave", () => new GameObject("LoadLatestCloudSave").AddComponent<LoadLatestCloudSave>());
-        Engine.LoadScene("Arena");
+        Engine.RegisterScene("Arena", ArenaScene.Build);
+        // The game's first scene signs in and then loads Arena; every command begins in Arena.
+        Engine.LoadScene("LoadLatestCloudSave");
+        while (Engine.LoadedSceneName != "Arena")
+        {
+            Engine.Frame();
+        }
         Engine.Frame();
         logLinesShown = Engine.LogLines.Count;
     }

@@ -18,8 +18,8 @@ public class CloudTests
             Assert.True(code.Success);
             Assert.True(TG_Services.IsPaired);
             Assert.Equal(code.Groups[1].Value, PlayerPrefs.GetString("PairCode"));
-            Application.LoadLevel("Arena");
-            game.Do("wait 0.1");
+            game.Do("quit");
+            game.Restart();
             game.Do("press SettingsButton");
             Assert.Contains("DeviceSummary: Device Paired\\nCloud Save Active", game.Do("show PopUpSettings"));
             Assert.StartsWith("no active object", game.Do("show PairDeviceButton"));
