@@ -186,9 +186,9 @@ public static class ArenaScene
         rainbowBall = ballRoot.AddComponent<RainbowBall>();
         GameObject ball = Obj("RainbowBall", ballRoot.transform);
         ball.AddComponent<BoxCollider>();
-        // The ball's controller: hidden and out of reach while Disabled, there while Active.
+        // The ball's controller: hidden and out of reach while Disabled, there for the 60 s visit while Active.
         ballAnimator.states.Add(new Animator.State { trigger = "Disabled", target = ball, active = false });
-        ballAnimator.states.Add(new Animator.State { trigger = "Active", target = ball, active = true });
+        ballAnimator.states.Add(new Animator.State { trigger = "Active", target = ball, active = true, length = 60 });
         rainbowBall.ballT = ball.transform;
         rainbowBall.ps = Obj("RainbowBallParticles", ballRoot.transform).AddComponent<ParticleSystem>();
         rainbowBall.goldPrefab = goldPrefab;

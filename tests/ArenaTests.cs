@@ -218,14 +218,17 @@ public class ArenaTests
         {
             game.Do("wait 2");
             Vector3 ball = Camera.main.WorldToScreenPoint(Object.FindObjectOfType<RainbowBall>().ballT.position);
-            // Before its first visit the ball is not there; during one, a click pays once.
+            // Before its first visit and after a visit's 60 s the ball is not there; during one, a
+            // click pays once.
             string click = "click " + Math.Round(ball.x) + " " + Math.Round(ball.y);
             game.Do(click);
             Assert.Equal(0, Stat("Total Rainbow Ball Kills"));
-            for (int i = 0; i < 70 && GameHost.FindActive("RainbowBall") == null; i++)
-            {
-                game.Do("wait 10");
-            }
+            WaitForBall(game);
+            game.Do("wait 60");
+            Assert.Null(GameHost.FindActive("RainbowBall"));
+            game.Do(click);
+            Assert.Equal(0, Stat("Total Rainbow Ball Kills"));
+            WaitForBall(game);
             game.Do(click);
             game.Do(click);
             Assert.Equal(1, Stat("Total Rainbow Ball Kills"));
@@ -254,6 +257,14 @@ public class ArenaTests
             Assert.Equal(100, Arena.GetCurArenaIndex());
             Assert.Equal(shape, Shape());
             Assert.DoesNotContain(Arena.GetBoxEnemies(), b => b.enemyType == BoxEnemy.TIME_CUBE);
+        }
+    }
+
+    private static void WaitForBall(TestGame game)
+    {
+        for (int i = 0; i < 70 && GameHost.FindActive("RainbowBall") == null; i++)
+        {
+            game.Do("wait 10");
         }
     }
 

@@ -18,6 +18,8 @@ namespace UnityEngine
         static readonly List<Invoker> invokers = new List<Invoker>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly List<WWW> requests = new List<WWW>();
+        // Animators in a state with a length, advanced each frame while active.
+        internal static readonly List<Animator> playing = new List<Animator>();
         static List<MonoBehaviour> deferred;
         static string queuedScene;
         static bool pressed;
@@ -44,6 +46,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokers.Clear();
             requests.Clear();
+            playing.Clear();
             deferred = null;
             queuedScene = LoadedSceneName = null;
             Time.time = 0;
@@ -113,6 +116,7 @@ namespace UnityEngine
             {
                 Send(b, "Update");
             }
+            playing.RemoveAll(a => a.destroyed || a.enabled && a.gameObject.activeInHierarchy && a.Advance());
             foreach (var i in invokers.ToArray())
             {
                 if (i.owner.destroyed)
