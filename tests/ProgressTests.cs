@@ -246,7 +246,8 @@ public class ProgressTests
         }
     }
 
-    // Job 6: buying a prerequisite unlocks its dependants; a maxed tile is full; levels survive a restart.
+    // Job 6: a locked tile's press opens its hint, another tile's swaps it, its own closes it; buying a
+    // prerequisite unlocks its dependants; a maxed tile is full; levels survive a restart.
     [Fact]
     public void ArtifactPrerequisitesMaxLevelAndRestart()
     {
@@ -254,11 +255,17 @@ public class ProgressTests
         {
             BankTimeCubes(game, 7);
             game.Do("press TimeCubes");
-            Assert.Contains("not interactable", game.Do("press ArtifactRocketSplashDiagonal"));
+            game.Do("press ArtifactRocketSplashDiagonal");
+            Assert.Contains("Hint/Name: Rocket Splash Diagonal", game.Do("show ArtifactRocketSplashDiagonal"));
+            game.Do("press ArtifactNeverMissFlak");
+            Assert.DoesNotContain("Hint", game.Do("show ArtifactRocketSplashDiagonal"));
+            Assert.Contains("Hint/Name: Never Miss Flak", game.Do("show ArtifactNeverMissFlak"));
+            game.Do("press ArtifactNeverMissFlak");
+            Assert.DoesNotContain("Hint", game.Do("show ArtifactNeverMissFlak"));
             game.Do("press ArtifactTeamDPS");
             game.Do("press ArtifactRocketSplashDiagonal");
             Assert.Contains("Cost: FULL", game.Do("show ArtifactRocketSplashDiagonal"));
-            Assert.Contains("not interactable", game.Do("press ArtifactRocketSplashDiagonal"));
+            game.Do("press ArtifactRocketSplashDiagonal");
             Assert.Equal(1UL, NewGamePlus().GetTotalTimeCubes());
             game.Do("quit");
             game.Restart();

@@ -282,6 +282,46 @@ public class SettingsTests
         }
     }
 
+    // Guards the save's encoding: gold written under one locale loads the same under another, and
+    // text outside ASCII comes back as it went in.
+    [Fact]
+    public void SaveReadsTheSameUnderAnotherLocaleAndKeepsNonAsciiText()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        using (var game = new TestGame())
+        {
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                GoldBank.AddGold(1234.5);
+                game.Do("quit");
+                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                game.Restart();
+                Assert.Equal(1234.5, GoldBank.TotalGold());
+                Assert.Equal(1234.5, Object.FindObjectOfType<Stats>().GetStat("Total Gold").value);
+                Assert.Equal("Zoë's café", Encryption.DecryptString(Encryption.EncryptString("Zoë's café")));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+    }
+
+    // Guards a save that cannot be decrypted: the game runs, but its pause save does not replace it.
+    [Fact]
+    public void UnreadableSaveIsNotOverwritten()
+    {
+        using (var game = new TestGame())
+        {
+            PlayerPrefs.SetString("SaveFile", "not a save");
+            game.Restart();
+            GoldBank.AddGold(100);
+            game.Do("pause");
+            Assert.Equal("not a save", PlayerPrefs.GetString("SaveFile"));
+        }
+    }
+
     private static void BuyFirstHero(TestGame game)
     {
         GoldBank.AddGold(1000);

@@ -79,7 +79,7 @@ public class Arena : MonoBehaviour
     /// because the lookup loop runs over this shorter array.
     /// </summary>
     private static int[] TIME_CUBE_BOSS_WAVES = new[] {100, 250, 500, 1000, 2000, 4000, 8000};
-    private static int[] TIME_CUBE_BOSS_COUNTS = new[] {10, 40, 100, 250, 600, 3000, 1500, 4000};
+    private static int[] TIME_CUBE_BOSS_COUNTS = new[] {10, 40, 100, 250, 600, 1500, 3000, 4000};
     
     
     

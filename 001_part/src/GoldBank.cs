@@ -81,13 +81,12 @@ public class GoldBank : MonoBehaviour {
 
 	public JSONObject ToJson() {
 		var json = new JSONObject ();
-		// Stored as a string and read back with double.Parse, so the format follows the current
-		// culture.
-		json.AddField ("totalGold", totalGold.ToString());
+		// Stored as a string in the invariant culture, so a save reads the same under any locale.
+		json.AddField ("totalGold", ((double)totalGold).ToString(System.Globalization.CultureInfo.InvariantCulture));
 		return json;
 	}
 	public void FromJson(JSONObject json) {
-		totalGold = double.Parse(json ["totalGold"].str);
+		totalGold = double.Parse(json ["totalGold"].str, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 }

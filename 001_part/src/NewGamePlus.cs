@@ -146,6 +146,7 @@ public class NewGamePlus : MonoBehaviour
 		totalTimeCubes = (ulong)statTotalTimeCubes.value;
 		stats.GetStat ("Total Redos").value += 1;
 		nextTimeCubesReward = 0;
+		statTimelineTimeCubes.value = 0;
 
 		Heroes.DoTimeWarp ();
 		Arena.DoTimeWarp ();

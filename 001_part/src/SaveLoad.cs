@@ -36,6 +36,7 @@ public class SaveLoad : MonoBehaviour
 	// INTERNAL
 	//////////////////////////////////////////////////////
 	System.DateTime lastUpdateTime;
+	bool saveFileUnreadable;
 
 	public static double GetIdleGoldEarned ()
 	{
@@ -75,14 +76,14 @@ public class SaveLoad : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ticks once a minute and stops while the app is paused, so the resume check compares against
-	/// the last tick.
+	/// Stamps the clock once a minute and stops while the app is paused, so the resume check
+	/// compares against the last stamp before the pause.
 	/// </summary>
 	IEnumerator UpdateTime()
 	{
 		lastUpdateTime = System.DateTime.Now;
 		while (true) {
-			lastUpdateTime = lastUpdateTime.AddMinutes (1);
+			lastUpdateTime = System.DateTime.Now;
 			yield return new WaitForSeconds (60);
 		}
 	}
@@ -152,6 +153,8 @@ public class SaveLoad : MonoBehaviour
 			saveFileStr = Decrypt (saveFileStr);
 		} catch (System.Exception ex) {
 			Debug.Log (ex.ToString ());
+			// The unreadable save is kept: this session's fresh defaults are not saved over it.
+			saveFileUnreadable = true;
 			return;
 		}
 
@@ -268,6 +271,10 @@ public class SaveLoad : MonoBehaviour
 	/// </summary>
 	public void Save (bool forceCloudSave)
 	{
+		if (saveFileUnreadable) {
+			return;
+		}
+
 		JSONObject json = new JSONObject ();
 
 		json.AddField ("saveFileCreationDate", saveFileCreationDate.Ticks.ToString());

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine.Events;
 using UnityEngine;
 
@@ -82,7 +83,7 @@ public class Stats : MonoBehaviour
         // Stored as round-trip strings: a JSON number would lose precision on large totals.
         foreach (Stat stat in stats)
         {
-            json.AddField(stat.key, stat.value.ToString("R"));
+            json.AddField(stat.key, stat.value.ToString("R", CultureInfo.InvariantCulture));
         }
         return json;
     }
@@ -91,7 +92,7 @@ public class Stats : MonoBehaviour
     {
         foreach (Stat stat in stats)
         {
-            stat.value = double.Parse(json[stat.key].str);
+            stat.value = double.Parse(json[stat.key].str, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -107,6 +107,9 @@ public class Tutorials : MonoBehaviour {
         private void OnAbilityChanged () {
             if (ActiveAbilities.GetPurchasedAbilityTotal() == 0) { return; }
             activeAbilities.onAbilityChanged.RemoveListener (OnAbilityChanged);
+            // Bought before the hint showed: it must not show later.
+            Skills.GetClickPistolSkill().onSkillChanged.RemoveListener (OnSkillChanged);
+            GoldBank.onGoldChanged.RemoveListener (OnGoldChanged);
             go.GetComponent<Animator>().SetTrigger ("Disappear");
             // The use-ability hint takes over as soon as the unlock hint starts disappearing.
             tutorialUseActiveAbilityGO.SetActive (true);

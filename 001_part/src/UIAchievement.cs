@@ -21,8 +21,8 @@ public class UIAchievement : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         symbol.sprite = achievement.sprite;
         textName.text = achievement.name;
         textDescription.text = achievement.description;
-        // Placeholder until the hint is first hovered, when real progress is read.
-        textProgress.text = "0 / 0";
+        // Real progress now, read again on each hover until unlocked.
+        textProgress.text = string.Format ("{0} / {1}", ClickerUtils.FormatValue (achievement.GetStatProgress()), ClickerUtils.FormatValue (achievement.GetStatMax()));
         animator = GetComponent<Animator>();
         animator.SetTrigger(achievement.HasAchievement() ? "Unlocked" : "Locked");
         achievement.onAchievementUnlocked.AddListener (OnAchievementUnlocked);
@@ -55,6 +55,7 @@ public class UIAchievement : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
     public void OnPointerEnter(PointerEventData eventData) {
         hintGO.SetActive(true);
+        activeHintGO = hintGO;
         RefreshProgressText();
     }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class UIArtifact : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler {
+public class UIArtifact : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler {
 
 	public Artifact.ArtifactType artifactType;
 	public Text textUpgradeCost;

@@ -99,6 +99,18 @@ public class UIUpgradeIcon : MonoBehaviour
         Refresh();
     }
 
+    /// <summary>
+    /// A rebuilt icon list destroys its old icons; their upgrades and artifacts stop calling them.
+    /// </summary>
+    void OnDestroy()
+    {
+        if( upgradeData == null ) return;
+
+        upgradeData.onPurchased.RemoveListener( OnPurchased );
+        upgradeData.onAvailableForPurchase.RemoveListener( OnAvailableForPurchase );
+        Artifacts.onArtifactChanged.RemoveListener( OnArtifactChanged );
+    }
+
     void OnArtifactChanged()
     {
         if( upgradeData == null ) return;

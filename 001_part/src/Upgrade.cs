@@ -83,7 +83,6 @@ public class Upgrade
         shortName = other.shortName;
         description = other.description;        
         sprite = other.sprite;
-        mods = other.mods;
     }
 
     public Upgrade( int levelRequired, string shortName, string description, Sprite sprite, Mods mods )

@@ -31,7 +31,7 @@ namespace BelbeRia {
       ICryptoTransform encryptor = rijndaelCipher.CreateEncryptor ();
       CryptoStream cryptoStream = new CryptoStream (memoryStream, encryptor, CryptoStreamMode.Write);
 
-      byte[] plainBytes = System.Text.Encoding.ASCII.GetBytes (plainText);
+      byte[] plainBytes = System.Text.Encoding.UTF8.GetBytes (plainText);
       cryptoStream.Write (plainBytes, 0, plainBytes.Length);
       cryptoStream.FlushFinalBlock ();
       byte[] cipherBytes = memoryStream.ToArray ();
